@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component with no behaviour of its own.
+/// </summary>
+public class BouquetContainer : MonoBehaviour
+{
+    // Start is called once before the first execution of Update after the MonoBehaviour is created
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
