@@ -354,7 +354,7 @@ public class DialogueManager : MonoBehaviour
             eventAfterDialogue.Invoke();
         }
 
-        cameraController.CameraExitInteractable(isDialogueZoom: true, cameraSpeedLerp: 1);
+        cameraController.CameraExitInteractable(true, 1);
 
         isDialogueActive = false;
         PlayerController.currentClosestObject = null;

@@ -1,0 +1,27 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void DayOneStartsWithTheBookInHandAndFourTasks()
+    {
+        DayScene scene = Scenes.Day();
+        Assert.Equal("Book", PlayerController.holdingItem.name);
+        Assert.Equal(scene.itemPos.transform, scene.book.transform.parent);
+        Assert.Equal("New tasks added", scene.hintText.text);
+
+        scene.Tap(KeyCode.Tab);
+        Assert.Equal(new[] { "•Day1KillRats(0/2)", "•Day1SortBooks", "•Day1TalkWithLadaVidana", "•LightFireplaces(0/2)" }, scene.TaskLines());
+        scene.Tap(KeyCode.Tab);
+        scene.Step();
+        Assert.Empty(scene.TaskLines());
+    }
+
+    [Fact]
+    public void TheStartRunsToItsEnd()
+    {
+        Assert.Equal(0, Program.Main());
+        Assert.False(PlayerController.isHoldingItem);
+    }
+}
