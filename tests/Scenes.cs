@@ -20,6 +20,6 @@ public static class Scenes
         Input.SetKey(key, true);
         scene.Run(seconds);
         Input.SetKey(key, false);
-        scene.Step();
+        scene.Run(2 / 60f);
     }
 }
