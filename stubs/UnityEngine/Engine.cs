@@ -260,12 +260,17 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
+            if (obj.destroyed)
+            {
+                return;
+            }
             if (obj is GameObject gameObject)
             {
                 foreach (Transform child in gameObject.transform)
                 {
                     DestroyNow(child.gameObject);
                 }
+                Physics2D.Removed(gameObject);
                 gameObject.transform.parent?.children.Remove(gameObject.transform);
                 foreach (Component component in gameObject.components)
                 {

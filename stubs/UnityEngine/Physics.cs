@@ -179,6 +179,24 @@ namespace UnityEngine
             contacts = touching;
         }
 
+        /// <summary>
+        /// As in the engine, a destroyed object's trigger contacts end while it is still whole.
+        /// </summary>
+        internal static void Removed(GameObject obj)
+        {
+            foreach ((Collider2D a, Collider2D b) in contacts.ToArray())
+            {
+                if (a.gameObject == obj || b.gameObject == obj)
+                {
+                    contacts.Remove((a, b));
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        Message(a.gameObject == obj ? b : a, "OnTriggerExit2D", a.gameObject == obj ? a : b);
+                    }
+                }
+            }
+        }
+
         private static bool IsDynamic(Collider2D collider) => collider.attachedRigidbody?.bodyType == RigidbodyType2D.Dynamic;
 
         /// <summary>The collider's object gets the message, and so does its body's object.</summary>
