@@ -85,6 +85,22 @@ public class DayScene
         {
             Component dayScript = dayObj.AddComponent(Type.GetType("Day" + day + ", Game"));
             Set(dayScript, ("animator", dayAnimator));
+            // The day's story objects stand as placeholders; its dialogues say one line each.
+            foreach (FieldInfo field in dayScript.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (field.FieldType == typeof(GameObject))
+                {
+                    GameObject placeholder = field.Name == "cross" ? Pickable("Cross", new Vector3(0, 0.8f, 0)) : Make(field.Name, new Vector3(0, 0.8f, 0), dayObj);
+                    placeholder.SetActive(field.Name == "cross");
+                    field.SetValue(dayScript, placeholder);
+                }
+                else if (field.FieldType == typeof(DialogueTrigger))
+                {
+                    DialogueTrigger trigger = Make(field.Name, new Vector3(0, 0, 0), dayObj).AddComponent<DialogueTrigger>();
+                    trigger.dialogue = Dialogue((Person.Unknown, field.Name));
+                    field.SetValue(dayScript, trigger);
+                }
+            }
             // The day's opening clip shows the player and ends the opening.
             Event(dayAnimator, "", 1f, dayObj, "ShowPlayer");
             Event(dayAnimator, "", 2f, dayObj, "DayStartEnded");
@@ -401,7 +417,7 @@ public class DayScene
             ("itemPos", itemPos), ("animator", playerAnimator), ("roomManagerObj", roomManager), ("textAbove", textAbove),
             ("textAboveObj", textAboveObj), ("noFriction", Asset<PhysicsMaterial2D>("NoFriction")));
         Add<Attack>(player, ("attackRange", new Vector2(1f, 1f)), ("attackDamage", 1), ("enemyLayer", (LayerMask)(1 << EnemyLayer)),
-            ("colliderOffset", new Vector3(0.8f, 0.8f, 0)), ("animator", playerAnimator));
+            ("colliderOffset", new Vector3(0.8f, 0, 0)), ("animator", playerAnimator));
 
         mainCamera = Make("Main Camera", new Vector3(0, 2, -10), null, "MainCamera");
         mainCamera.AddComponent<Camera>();

@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Kind = Interactable.interactionType;
+
+public class MinigameTests
+{
+    private static void Mouse(DayScene scene, Vector3 point)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(point);
+        scene.Step();
+    }
+
+    private static void Open(DayScene scene, GameObject overlay, Kind kind, string name = "Shelf")
+    {
+        scene.Interactable(name, new Vector3(-2.5f, 0.8f, 0), kind, ("overlay", overlay), ("cameraPos", overlay));
+        scene.Step();
+        scene.Tap(KeyCode.E);
+        Assert.True(overlay.activeSelf);
+        Assert.True(Interactable.isInteracting);
+        Assert.False(PlayerController.canMove);
+    }
+
+    [Fact]
+    public void BooksSnapOnlyIntoTheirOwnSlotAndSortingAllEndsTheTask()
+    {
+        DayScene scene = Scenes.Day();
+        Open(scene, scene.booksOverlay, Kind.Books);
+        GameObject first = GameObject.Find("Books1");
+        scene.Drag(first.transform.position, GameObject.Find("Books2Place").transform.position);
+        Assert.Equal(scene.bookContainer.transform, first.transform.parent);
+
+        for (int i = 1; i <= 5; i++)
+        {
+            scene.Drag(GameObject.Find("Books" + i).transform.position, GameObject.Find("Books" + i + "Place").transform.position);
+        }
+        Assert.Equal(0, scene.bookContainer.transform.childCount);
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day1SortBooks));
+        Assert.False(GameObject.Find("BookshelfIncompleted"));
+        scene.Run(5f);
+        Assert.InRange(Engine.Get<float>(DayManager.Instance, "worldTime"), 10.9f, 11f);
+
+        scene.Tap(KeyCode.Escape);
+        Assert.False(scene.booksOverlay.activeSelf);
+        Assert.False(Interactable.isInteracting);
+        Assert.True(PlayerController.canMove);
+        Assert.False(CanvasManager.Instance.pause);
+    }
+
+    [Fact]
+    public void BottlesOnTheirSymbolsSortTheShelfOnceAndRestackByHeight()
+    {
+        DayScene scene = Scenes.Day();
+        GameObject overlay = DayScene.Make("MedicineOverlay", new Vector3(500, 2, 0), scene.minigameOverlays);
+        GameObject bottles = DayScene.Make("Bottles", new Vector3(500, 2, 0), overlay);
+        bottles.AddComponent<UpdateBottleLayers>();
+        for (int i = 1; i <= 6; i++)
+        {
+            GameObject bottle = DayScene.Make("Bottle" + i, new Vector3(496 + i, 1 + i * 0.1f, 0), bottles);
+            bottle.AddComponent<SpriteRenderer>();
+            DayScene.Add<Rigidbody2D>(bottle, ("bodyType", RigidbodyType2D.Kinematic));
+            DayScene.Add<PolygonCollider2D>(bottle, ("size", new Vector2(0.4f, 0.6f)));
+            DayScene.Add<CapsuleCollider2D>(bottle, ("size", new Vector2(0.3f, 0.8f)));
+            DayScene.Add<Medicine>(bottle, ("bottle", (Medicine.bottleType)(i - 1)));
+            DayScene.Trigger("MedicineSymbol" + i, "Untagged", new Vector3(496 + i, 4, 0), new Vector2(0.4f, 0.4f), overlay);
+        }
+        GameObject shelf = DayScene.Make("MedicineShelf", new Vector3(8, 1, 0));
+        shelf.AddComponent<SpriteRenderer>();
+        Sprite sorted = DayScene.Asset<Sprite>("MedicineSorted");
+        DayScene.Add<InteractionSortMedicine>(overlay, ("mainCamera", scene.mainCamera), ("bottles", bottles), ("medicineObj", shelf),
+            ("medicineSortedSprite", sorted), ("medicineInteraction", DayScene.Make("MedicineInteraction", new Vector3(8, 1, 0))));
+        overlay.SetActive(false);
+        Open(scene, overlay, Kind.SortMedicine);
+        Assert.Equal(17, GameObject.Find("Bottle1").GetComponent<SpriteRenderer>().sortingOrder);
+        Assert.Equal(-5, GameObject.Find("Bottle1").transform.position.z);
+
+        for (int i = 1; i <= 6; i++)
+        {
+            Vector3 from = GameObject.Find("Bottle" + i).transform.position;
+            scene.Drag(new Vector3(from.x, from.y, 0), GameObject.Find("MedicineSymbol" + i).transform.position);
+        }
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day2SortMedicine));
+        Assert.Equal(sorted, shelf.GetComponent<SpriteRenderer>().sprite);
+        Assert.False(GameObject.Find("MedicineInteraction"));
+        overlay.GetComponent<InteractionSortMedicine>().CheckMedicine();
+        List<int> hints = Engine.Get<List<int>>(scene.hintText.GetComponent<TaskHintUI>(), "taskHintQueue");
+        Assert.Equal(1, hints.Count(hint => hint == 2));
+    }
+
+    [Fact]
+    public void AFastStrikeLightsTheMatchAndThreeCandlesMakeTheCandlestickAnItem()
+    {
+        DayScene scene = Scenes.Day();
+        scene.Walk(KeyCode.A, 1f);
+        scene.Tap(KeyCode.E);
+        Assert.True(scene.candlesOverlay.activeSelf);
+        Assert.Equal("matchBurning", scene.sources[11].clip.name);
+
+        Mouse(scene, new Vector3(396, 1, 0));
+        Input.SetMouseButton(0, true);
+        for (float x = 396; x < 400; x += 0.02f)
+        {
+            Mouse(scene, new Vector3(x, 1, 0));
+        }
+        Assert.NotEqual("MatchLightingUp", scene.match.GetComponent<Animator>().playing);
+        for (int i = 0; i < 12; i++)
+        {
+            Mouse(scene, new Vector3(397.4f + i % 5 * 0.3f, 1, 0));
+        }
+        Assert.Equal("MatchLightingUp", scene.match.GetComponent<Animator>().playing);
+        Assert.Equal("matchLightUp", scene.sources[7].played.Last().name);
+        foreach (float x in new[] { 401f, 402f, 403f })
+        {
+            Mouse(scene, new Vector3(x, 3, 0));
+            Mouse(scene, new Vector3(x, 3, 0));
+        }
+        Input.SetMouseButton(0, false);
+        scene.Step();
+
+        Assert.Equal("Pickable", scene.candlestick.tag);
+        Assert.True(scene.candlestick.GetComponent<Pickable>().enabled);
+        Assert.False(scene.candlestick.GetComponent<Interactable>().enabled);
+        Assert.Equal("Press E to take", scene.candlestick.GetComponent<TextAbove>().objText);
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.LitCandles));
+        Assert.True(DayManager.Instance.changeTime);
+        scene.Tap(KeyCode.E);
+        Assert.False(scene.candlesOverlay.activeSelf);
+        Assert.False(scene.sources[11].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PrayerScoresRightKeysOnTimeLosesPointsAndEndsAtTheTarget()
+    {
+        DayScene scene = Scenes.Day();
+        Random.InitState(7);
+        TaskManager.Instance.TaskCompleted(TaskType.Day1BringJam, false);
+        scene.player.transform.position = new Vector3(14, 0.8f, 0);
+        scene.Step();
+        Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Pray));
+        int finished = 0;
+        DayScene.EventOf(scene.prayerOverlay.GetComponent<InteractionPrayer>(), "onFinished").AddListener(() => finished++);
+        scene.player.transform.position = new Vector3(5, 0.8f, 0);
+        scene.Step();
+        scene.Tap(KeyCode.E);
+        Assert.True(scene.prayerOverlay.activeSelf);
+
+        Answer(scene, false, false);
+        Assert.Equal(0, InteractionPrayer.score);
+        Answer(scene, true, false);
+        Assert.Equal(0, InteractionPrayer.score);
+        Answer(scene, true, true);
+        Answer(scene, true, true);
+        Assert.Equal(2, InteractionPrayer.score);
+        Assert.Equal(2, scene.scoreBar.value);
+        KeyEvent missed = Prompt(scene);
+        scene.Run(2.1f);
+        Assert.Equal(Color.lightCoral, missed.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(1, InteractionPrayer.score);
+        while (InteractionPrayer.score < 3)
+        {
+            Answer(scene, true, true);
+        }
+        scene.Run(4f);
+
+        Assert.Equal(1, finished);
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Pray));
+        Assert.False(scene.prayerOverlay.activeSelf);
+        Assert.False(scene.prayer.activeSelf);
+        Assert.True(PlayerController.canMove);
+        Assert.False(Interactable.isInteracting);
+        Assert.True(scene.sources[22].mute);
+    }
+
+    /// <summary>The oldest prompt still waiting for its key.</summary>
+    private static KeyEvent Prompt(DayScene scene)
+    {
+        for (int i = 0; i < 300; i++)
+        {
+            KeyEvent prompt = scene.game.transform.Cast<Transform>().Select(t => t.GetComponent<KeyEvent>()).FirstOrDefault(k => !k.pressed && Engine.Get<float>(k, "timer") > 0.5f);
+            if (prompt != null && prompt.transform == scene.game.transform.GetChild(0))
+            {
+                return prompt;
+            }
+            scene.Step();
+        }
+        throw new System.TimeoutException("no prompt");
+    }
+
+    private static void Answer(DayScene scene, bool rightKey, bool onTime)
+    {
+        KeyEvent prompt = Prompt(scene);
+        if (onTime)
+        {
+            prompt.circleBorder.transform.localScale = new Vector3(1, 1, 1);
+        }
+        scene.Tap(rightKey ? System.Enum.Parse<KeyCode>(prompt.character) : KeyCode.Alpha1);
+        Assert.Equal(rightKey && onTime ? Color.lightGreen : Color.lightCoral, prompt.GetComponent<SpriteRenderer>().color);
+    }
+}
