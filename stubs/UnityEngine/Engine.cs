@@ -15,6 +15,7 @@ namespace UnityEngine
     {
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         internal static readonly List<GameObject> objects = new List<GameObject>();
+        public static readonly List<Exception> exceptions = new List<Exception>();
         private static readonly List<Routine> routines = new List<Routine>();
         private static readonly List<Routine> invokes = new List<Routine>();
         private static readonly List<Object> toDestroy = new List<Object>();
@@ -72,11 +73,13 @@ namespace UnityEngine
             }
             routines.Clear();
             invokes.Clear();
+            exceptions.Clear();
             toDestroy.Clear();
             Physics2D.Reset();
             Input.Reset();
             SceneManager.Reset();
             now = 0;
+            Time.time = 0;
         }
 
         /// <summary>Sets a field, serialized or private, as a scene file would.</summary>
@@ -119,8 +122,10 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                // As in the engine, a script's exception is logged and the frame goes on.
+                exceptions.Add(e.InnerException);
+                Console.Error.WriteLine(e.InnerException);
+                return null;
             }
         }
 

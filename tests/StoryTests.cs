@@ -1,0 +1,264 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class StoryTests
+{
+    [Fact]
+    public void RatsAreHitByAHeldItemAndTwoDeadRatsEndTheTask()
+    {
+        DayScene scene = Scenes.Day();
+        GameObject[] rats = { scene.Rat("Rat1", new Vector3(-2.2f, 0.8f, 0)), scene.Rat("Rat2", new Vector3(-2.2f, 0.8f, 0)) };
+        foreach (GameObject rat in rats)
+        {
+            DayScene.Set(rat.GetComponent<Npc>(), ("speed", 0f), ("canFlip", false));
+        }
+        scene.Tap(KeyCode.F);
+        Assert.False(scene.playerAnimator.GetBool("isAttacking"));
+
+        scene.book.GetComponent<Pickable>().canAttack = true;
+        for (int hit = 0; hit < 4; hit++)
+        {
+            scene.Tap(KeyCode.F);
+            Assert.True(scene.playerAnimator.GetBool("isAttacking"));
+            scene.Tap(KeyCode.F);
+            scene.player.SendMessage("DealDamage");
+            // The floor stops the hit rat's jump.
+            rats[hit / 2].GetComponent<Rigidbody2D>().linearVelocity = new Vector2(0, 0);
+            rats[hit / 2].transform.position = new Vector3(-2.2f, 0.8f, 0);
+            if (hit == 0)
+            {
+                Assert.Equal(Color.red, rats[0].GetComponent<SpriteRenderer>().color);
+            }
+            scene.Run(0.6f);
+            if (hit == 1)
+            {
+                Assert.True(rats[0].GetComponent<Animator>().GetBool("isDead"));
+                rats[0].SendMessage("ReplaceCorpse");
+                scene.Step();
+            }
+        }
+        Assert.Equal(4, scene.sources[10].played.Count);
+        Assert.Equal(4, scene.sources[9].played.Count);
+        Assert.False(rats[0]);
+        Assert.True(GameObject.Find("RatCorpse"));
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day1KillRats));
+        Assert.True(DayManager.Instance.changeTime);
+    }
+
+    [Fact]
+    public void RatsWanderTurnAtWallsAndANunStopsToFaceThePlayer()
+    {
+        DayScene scene = Scenes.Day();
+        GameObject rat = scene.Rat("Rat", new Vector3(5, 0.3f, 0));
+        scene.Step();
+        float speed = rat.GetComponent<Rigidbody2D>().linearVelocity.x;
+        scene.Run(6f);
+        Assert.NotEqual(5f, rat.transform.position.x);
+        rat.transform.position = new Vector3(8.2f, 0.3f, 0);
+        float before = rat.GetComponent<Rigidbody2D>().linearVelocity.x;
+        scene.Run(2 / 60f);
+        Assert.Equal(-before, rat.GetComponent<Rigidbody2D>().linearVelocity.x);
+
+        GameObject nun = scene.Rat("Nun", new Vector3(-1.5f, 0.8f, 0));
+        DayScene.Set(nun.GetComponent<Npc>(), ("npcType", Npc.NpcType.Nun), ("stopNearPlayer", true));
+        DayScene.Add<BoxCollider2D>(nun, ("size", new Vector2(3f, 2f)), ("isTrigger", true));
+        scene.Run(0.5f);
+        Assert.False(Engine.Get<bool>(nun.GetComponent<Npc>(), "canMove"));
+        Assert.False(nun.GetComponent<SpriteRenderer>().flipX);
+        nun.transform.position = new Vector3(-4f, 0.8f, 0);
+        scene.Run(2 / 60f);
+        Assert.True(nun.GetComponent<SpriteRenderer>().flipX);
+    }
+
+    [Fact]
+    public void EscapePausesAndResumesButNotOverAMinigameOrTheControls()
+    {
+        DayScene scene = Scenes.Day();
+        scene.Tap(KeyCode.Escape);
+        Assert.True(CanvasManager.Instance.pause);
+        Assert.True(scene.menuOverlay.activeSelf);
+        Assert.False(GameObject.Find("DialogueOverlay").GetComponent<Canvas>().enabled);
+        Assert.False(scene.textAboveObj.transform.parent.GetComponent<Canvas>().enabled);
+        Assert.False(PlayerController.canMove);
+
+        scene.menuOverlay.SendMessage("ShowControls", true);
+        scene.Tap(KeyCode.Escape);
+        Assert.True(CanvasManager.Instance.pause);
+        scene.menuOverlay.SendMessage("ShowControls", false);
+        scene.Tap(KeyCode.Escape);
+        Assert.False(CanvasManager.Instance.pause);
+        Assert.True(PlayerController.canMove);
+
+        scene.booksOverlay.SetActive(true);
+        scene.Tap(KeyCode.Escape);
+        Assert.False(CanvasManager.Instance.pause);
+    }
+
+    [Fact]
+    public void AmbienceLoopsOneShotsFootstepsMuteAndTheDebugKey()
+    {
+        DayScene scene = Scenes.Day();
+        Assert.True(scene.sources[2].loop && scene.sources[2].isPlaying);
+        Assert.Equal("wind", scene.sources[2].clip.name);
+        Assert.Equal(0.5f, scene.sources[2].volume);
+        Assert.Equal("inside", scene.sources[6].clip.name);
+        Assert.Equal("cave", scene.sources[23].clip.name);
+
+        AudioManager.Instance.PlaySound(AudioManager.Instance.door, 1, 0.6f, 1.2f);
+        Assert.Equal((0.6f, 1.2f, "door"), (scene.sources[1].volume, scene.sources[1].pitch, scene.sources[1].played.Last().name));
+        for (int i = 0; i < 30; i++)
+        {
+            scene.playerController.PlayWalkSound();
+        }
+        string[] steps = scene.sources[0].played.Select(clip => clip.name).ToArray();
+        Assert.All(steps, step => Assert.StartsWith("walk", step));
+        Assert.All(steps.Zip(steps.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
+
+        AudioManager.Instance.MuteAudioSource(2, true);
+        Assert.True(scene.sources[2].mute);
+        AudioManager.Instance.audioClipToPlay = AudioManager.Instance.glitch;
+        AudioManager.Instance.audioSourceToPlayFrom = 20;
+        scene.Tap(KeyCode.P);
+        Assert.Equal("glitch", scene.sources[20].played.Last().name);
+    }
+
+    [Fact]
+    public void EachDayOpensEndsIntoTheNextAndTheScoreChoosesTheEnding()
+    {
+        DayScene scene = Scenes.Day();
+        SceneManager.sceneLoaded += Build;
+        try
+        {
+            Assert.Equal(1, DayManager.Instance.currentDay);
+            scene.dayObj.SendMessage("StartDayEnd");
+            scene.Run(1.1f);
+            for (int day = 2; day <= 6; day++)
+            {
+                Assert.Equal("Day" + day, SceneManager.GetActiveScene().name);
+                scene = current;
+                scene.Step();
+                Assert.Equal(day, DayManager.Instance.currentDay);
+                Assert.Equal(0f, scene.player.GetComponent<SpriteRenderer>().color.a);
+                Assert.False(PlayerController.canMove);
+                scene.Run(2.1f);
+                Assert.Equal(1f, scene.player.GetComponent<SpriteRenderer>().color.a);
+                if (day == 2)
+                {
+                    Assert.True(PlayerController.canMove);
+                    Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day2GoToChurch));
+                    scene.dayObj.SendMessage("StartCutscene");
+                    Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day2GoToChurch));
+                    Assert.Contains("startCutscene", scene.dayAnimator.triggers);
+                }
+                if (day == 6)
+                {
+                    Assert.Equal("Cross", PlayerController.holdingItem.name);
+                    TaskManager.Instance.AddEndingScore(1);
+                }
+                scene.dayObj.SendMessage("EndDay");
+                scene.Step();
+            }
+            Assert.Equal("Day7", SceneManager.GetActiveScene().name);
+            current.dayObj.SendMessage("EndDay");
+            current.Step();
+            Assert.Equal("EndScreen1", SceneManager.GetActiveScene().name);
+            DayScene.Make("Button", new Vector3(0, 0, 0)).AddComponent<EndScreenUI>().gameObject.SendMessage("ToMainMenu");
+            Engine.Step();
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+
+            Scenes.Day(6).dayObj.SendMessage("EndDay");
+            Engine.Step();
+            Assert.Equal("Day8", SceneManager.GetActiveScene().name);
+            current.Run(2.1f);
+            Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day8GoToRiver));
+            current.dayObj.SendMessage("EndDay");
+            Engine.Step();
+            Assert.Equal("EndScreen2", SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= Build;
+        }
+    }
+
+    private static DayScene current;
+
+    private static void Build(Scene loaded)
+    {
+        if (loaded.name.StartsWith("Day"))
+        {
+            current = new DayScene(loaded.name.Last() - '0');
+        }
+    }
+
+    [Fact]
+    public void FlowersGatherIntoOneBouquetThatCountsAndDroppingItResets()
+    {
+        DayScene scene = Scenes.Day(3);
+        scene.Run(2.1f);
+        TaskManager.Instance.AddTask(TaskType.Day3CollectHellebores, false);
+        Sprite[] sprites = Enumerable.Range(1, 5).Select(i => DayScene.Asset<Sprite>("Bouquet" + i)).ToArray();
+        GameObject[] flowers = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject flower = DayScene.Pickable("Hellebores", scene.player.transform.position);
+            Flowers bouquet = DayScene.Add<Flowers>(flower, ("bouquetSprites", sprites), ("bouquetOutlineSprites", sprites), ("bouquetSize", i + 1));
+            OnPickup onPickup = DayScene.Add<OnPickup>(flower, ("dropHoldingItem", false));
+            DayScene.EventOf(onPickup, "pickupEvent").AddListener(bouquet.OnPickup);
+            DayScene.EventOf(DayScene.Add<OnDrop>(flower), "dropEvent").AddListener(bouquet.OnDrop);
+            flowers[i] = flower;
+            scene.Step();
+            scene.Tap(KeyCode.E);
+        }
+        Assert.Equal(flowers[0], PlayerController.holdingItem);
+        Assert.False(flowers[1]);
+        Assert.Equal(3, flowers[0].GetComponent<Flowers>().bouquetSize);
+        Assert.Equal(sprites[2], flowers[0].GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal(3, scene.tasks[(int)TaskType.Day3CollectHellebores].currentAmount);
+        scene.Tap(KeyCode.Q);
+        Assert.Equal(0, scene.tasks[(int)TaskType.Day3CollectHellebores].currentAmount);
+    }
+
+    [Fact]
+    public void ThingsThrownInTheRiverFireTheirEventsAndTheBucketLands()
+    {
+        DayScene scene = Scenes.Day(4);
+        scene.Run(2.1f);
+        GameObject river = DayScene.Trigger("River", "Water", new Vector3(60, 0, 0), new Vector2(4, 2));
+        GameObject splash = DayScene.Make("Splash", new Vector3(60, 0, 0), river);
+        splash.AddComponent<Animator>();
+        GameObject comb = DayScene.Pickable("Comb", new Vector3(55, 0.5f, 0));
+        DayScene.Add<WaterObject>(comb, ("day4Script", scene.dayObj.GetComponent<Day4>()));
+        comb.GetComponent<Rigidbody2D>().linearVelocity = new Vector2(5, 0);
+        scene.Run(1f);
+        Assert.False(comb);
+        Assert.Contains("mavkaStart", scene.dayAnimator.triggers);
+        Assert.Equal(-1, Object.FindFirstObjectByType<EndingScore>().endingScore);
+        Assert.Equal("waterSplash", scene.sources[24].played.Last().name);
+        Assert.Contains("makeSplash", splash.GetComponent<Animator>().triggers);
+        Assert.True(splash.transform.position.x < 60);
+
+        GameObject bucket = DayScene.Pickable("Bucket", new Vector3(20, 3, 0));
+        DayScene.Add<Bucket>(bucket, ("triggerCollider", Engine.Get<Collider2D[]>(bucket.GetComponent<Pickable>(), "colliders")[1]));
+        DayScene.Trigger("BasementFloor", "BasementFloor", new Vector3(20, 0, 0), new Vector2(4, 1));
+        bucket.GetComponent<Rigidbody2D>().linearVelocity = new Vector2(0, -3);
+        scene.Run(1f);
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day4BringBucket));
+        Assert.Equal(RigidbodyType2D.Static, bucket.GetComponent<Rigidbody2D>().bodyType);
+
+        Image cross = DayScene.Make("Cross", new Vector3(0, 0, 0), null, "Untagged", typeof(RectTransform)).AddComponent<Image>();
+        Sprite plain = DayScene.Asset<Sprite>("Cross"), bloody = DayScene.Asset<Sprite>("BloodyCross");
+        DayScene.Set(cross.gameObject.AddComponent<Crosses>(), ("cross", plain), ("bloodyCross", bloody));
+        bool flashed = false;
+        for (int i = 0; i < 60 * 13; i++)
+        {
+            scene.Step();
+            flashed |= cross.sprite == bloody;
+        }
+        Assert.True(flashed);
+        Assert.Equal(plain, cross.sprite);
+    }
+}
