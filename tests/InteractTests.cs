@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Person = DialogueCharacter.Person;
@@ -147,5 +148,61 @@ public class InteractTests
         scene.Tap(KeyCode.E);
         scene.Run(1f);
         Assert.Equal("Day2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+}
+
+public class WellAndChestTests
+{
+    [Fact]
+    public void TheWellTakesTheItemThenGivesTheBucketAndTheChestTakesTheComb()
+    {
+        DayScene scene = Scenes.Day(4);
+        scene.Run(2.1f);
+        scene.Click(new Vector3(0, 0, 0));
+        scene.Run(1f);
+        scene.Click(new Vector3(0, 0, 0));
+        GameObject bucket = DayScene.Pickable("Bucket", new Vector3(-20, 0.8f, 0));
+        GameObject well = scene.Interactable("Well", new Vector3(0.5f, 0.8f, 0), Kind.Well, ("requiredItemName", "Rope"), ("itemContainer", bucket),
+            ("triggerCollider", null), ("wellActiveAnimation", new AnimationClip { length = 1f }), ("objectsForScript", new[] { scene.dayObj }));
+        DayScene.Set(well.GetComponent<Interactable>(), ("triggerCollider", well.GetComponent<Collider2D>()));
+        well.AddComponent<Animator>();
+        GameObject rope = DayScene.Pickable("Rope", scene.player.transform.position);
+        scene.Step();
+        scene.Tap(KeyCode.E);
+        scene.Run(0.5f);
+        scene.Tap(KeyCode.E);
+        Assert.False(rope);
+        Assert.Contains("wellActivate", well.GetComponent<Animator>().triggers);
+        scene.Run(1.5f);
+        Assert.Equal("Press E to take", well.GetComponent<TextAbove>().objText);
+        scene.Tap(KeyCode.E);
+        Assert.Equal(bucket, PlayerController.holdingItem);
+        scene.Run(2f);
+        Assert.Equal("wellLaugh", scene.sources[18].played.Last().name);
+        Assert.True(DialogueManager.Instance.isDialogueActive);
+        scene.Run(1f);
+        scene.Click(new Vector3(0, 0, 0));
+
+        GameObject comb = DayScene.Pickable("Comb", scene.player.transform.position + new Vector3(-0.1f, 0, 0));
+        scene.Step();
+        scene.Tap(KeyCode.E);
+        Assert.Equal(comb, PlayerController.holdingItem);
+        GameObject chest = scene.Interactable("Chest", new Vector3(0.3f, 0.8f, 0), Kind.PutInChest, ("requiredItemName", "Comb"),
+            ("objectsForScript", new[] { DayScene.Make("MavkaHint", new Vector3(0, 0, 0)) }));
+        DayScene.Set(chest.GetComponent<Interactable>(), ("triggerCollider", chest.GetComponent<Collider2D>()));
+        GameObject.Find("MavkaHint").SetActive(false);
+        scene.Run(0.5f);
+        scene.Tap(KeyCode.E);
+        Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day4Comb));
+        Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day4CheckOnMavka));
+        Assert.Equal(1, Object.FindFirstObjectByType<EndingScore>().endingScore);
+        Assert.True(GameObject.Find("MavkaHint"));
+
+        DayScene fifth = Scenes.Day(5);
+        fifth.Run(1.1f);
+        fifth.Interactable("WellJump", new Vector3(0.5f, 0.8f, 0), Kind.WellJump, ("objectsForScript", new[] { fifth.dayObj }));
+        fifth.Step();
+        fifth.Tap(KeyCode.E);
+        Assert.Contains("toWell", fifth.dayAnimator.triggers);
     }
 }
