@@ -59,7 +59,6 @@ namespace UnityEngine
         }
 
         public static Quaternion identity => new Quaternion(0);
-        public Vector3 eulerAngles => new Vector3(0, 0, angle);
 
         internal static Vector3 RotateZ(float degrees, Vector3 v)
         {
