@@ -55,15 +55,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames at 60 a second for the given time.</summary>
-        public static void Run(float seconds)
-        {
-            for (int i = 0; i < Math.Round(seconds * 60); i++)
-            {
-                Step();
-            }
-        }
-
         /// <summary>Empties the world, as when the engine starts again.</summary>
         public static void Reset()
         {
