@@ -15,6 +15,7 @@ public class CanvasManager : MonoBehaviour
     private Canvas textAboveCanvas;
 
     public bool pause;
+    private bool canMoveBeforePause;
 
     private void Awake()
     {
@@ -58,7 +59,11 @@ public class CanvasManager : MonoBehaviour
         dialogueOverlayCanvas.enabled = !pause;
         tasksOverlayCanvas.enabled = !pause;
         textAboveCanvas.enabled = !pause;
-        // Resuming always allows movement, even if an interaction had disabled it before pausing.
-        PlayerController.canMove = !pause;
+        // Resuming gives back the movement that was there before the pause.
+        if (pause)
+        {
+            canMoveBeforePause = PlayerController.canMove;
+        }
+        PlayerController.canMove = !pause && canMoveBeforePause;
     }
 }

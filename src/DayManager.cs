@@ -120,8 +120,8 @@ public class DayManager : MonoBehaviour
         }
 
         changeTime = true;
-        // Started by name, so every call runs its own coroutine. An earlier call's timer can clear
-        // changeTime before a later five-second window has run out.
+        // An earlier call's timer is stopped, so each call eases for its full five seconds.
+        StopCoroutine("WaitToDisableChangeTime");
         StartCoroutine("WaitToDisableChangeTime");
     }
 

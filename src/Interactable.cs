@@ -68,7 +68,7 @@ public class Interactable : MonoBehaviour
     {
         // The checks are separate ifs, not else-ifs, but only one type can match, so exactly one
         // Start method runs.
-        if (inRange && Input.GetKeyDown(KeyCode.E) && !isInteracting && !CanvasManager.Instance.pause)
+        if (inRange && Input.GetKeyDown(KeyCode.E) && !isInteracting && !CanvasManager.Instance.pause && !DialogueManager.Instance.isDialogueActive)
         {
             if (interaction == interactionType.Candles)
             {

@@ -11,6 +11,7 @@ public class KeyEvent : MonoBehaviour
     private float timer;
     public string character;
     public bool pressed;
+    private static float lastPressTime = -1;
     private bool failed;
     private bool isFailShown;
     private GameObject game;
@@ -23,7 +24,7 @@ public class KeyEvent : MonoBehaviour
 
     void CheckKey()
     {
-        if (!pressed && Input.anyKeyDown)
+        if (!pressed && Input.anyKeyDown && lastPressTime < Time.time)
         {
             if (InteractionPrayer.pressedKey != character)
             {
@@ -53,8 +54,9 @@ public class KeyEvent : MonoBehaviour
                     InteractionPrayer.UpdateSlider();
                 }
             }
-            // Set after any key so a prompt is judged only once.
+            // Set after any key so a prompt is judged only once, and a press only by one prompt.
             pressed = true;
+            lastPressTime = Time.time;
         }
     }
 
@@ -95,8 +97,8 @@ public class KeyEvent : MonoBehaviour
         
 
         game = transform.parent.gameObject;
-        // Only the oldest prompt reads keys; the second one joins only after the first is pressed,
-        // so one press is not shared.
+        // Only the oldest prompt reads keys; the second one joins once the first is pressed, and
+        // the press that the first took is not judged again.
         if (gameObject == game.transform.GetChild(0).gameObject)
             CheckKey();
         else if (gameObject == game.transform.GetChild(1).gameObject && game.transform.GetChild(0).gameObject.GetComponent<KeyEvent>().pressed)

@@ -142,9 +142,9 @@ public class Npc : MonoBehaviour
 
         if (npcType == NpcType.Rat)
         {
-            // Health can go below zero; every hit at zero or less repeats the task count and death
-            // setup.
-            if (health <= 0)
+            // Health can go below zero; only the hit that brings it to zero counts the kill and sets
+            // up the death.
+            if (health <= 0 && health + damage > 0)
             {
                 TaskManager.Instance.AddAmountAndCheck(TaskType.Day1KillRats, 1);
                 animator.SetBool("isDead", true);

@@ -451,10 +451,6 @@ public class PlayerController : MonoBehaviour
             textAboveObj.transform.position = obj.transform.position + textGameObj.textOffset;
             textAboveObj.SetActive(true);
         }
-        else
-        {
-            textAboveObj.SetActive(false);
-        }
     }
 
     private void OnTriggerEnter2D(Collider2D col)

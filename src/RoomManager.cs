@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -11,11 +13,13 @@ public class AreaAmbience
 }
 
 /// <summary>
-/// Unmutes an area's ambience while the player is in the area and mutes it when they leave.
+/// Unmutes an area's ambience while the player is in the area and mutes it when they leave. A
+/// slot that another area she is in still uses stays on, whatever order the enter and exit come.
 /// </summary>
 public class RoomManager : MonoBehaviour
 {
     [SerializeField] private AreaAmbience[] areas;
+    private readonly List<string> areasIn = new List<string>();
 
     public void RoomEntered(string roomName, bool entered)
     {
@@ -34,15 +38,29 @@ public class RoomManager : MonoBehaviour
 
     private void MuteArea(string areaName, bool mute)
     {
+        if (mute)
+        {
+            areasIn.Remove(areaName);
+        }
+        else
+        {
+            areasIn.Add(areaName);
+        }
+
         foreach (AreaAmbience area in areas)
         {
             if (area.areaName == areaName)
             {
                 foreach (int soundsSourceIndex in area.soundsSourceIndexes)
                 {
-                    AudioManager.Instance.MuteAudioSource(soundsSourceIndex, mute);
+                    AudioManager.Instance.MuteAudioSource(soundsSourceIndex, mute && !IsUsed(soundsSourceIndex));
                 }
             }
         }
+    }
+
+    private bool IsUsed(int soundsSourceIndex)
+    {
+        return areas.Any(area => areasIn.Contains(area.areaName) && area.soundsSourceIndexes.Contains(soundsSourceIndex));
     }
 }

@@ -181,9 +181,9 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body, string method = null)
         {
-            Routine routine = new Routine { owner = owner, body = body };
+            Routine routine = new Routine { owner = owner, body = body, method = method };
             if (Advance(routine))
             {
                 routines.Add(routine);
@@ -203,7 +203,8 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) => routines.RemoveAll(r => r.owner == (object)owner);
+        /// <summary>The owner's coroutines, or only those started by the method's name.</summary>
+        internal static void StopCoroutines(MonoBehaviour owner, string method = null) => routines.RemoveAll(r => r.owner == (object)owner && (method == null || r.method == method));
 
         internal static void StopInactiveCoroutines() => routines.RemoveAll(r => !r.owner || !r.owner.gameObject.activeInHierarchy);
 

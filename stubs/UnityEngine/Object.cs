@@ -87,7 +87,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Call(this, methodName));
+        public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName), methodName);
+
+        public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
 
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
