@@ -34,16 +34,27 @@ public class DayScene
     public Slider scoreBar;
     public Task[] tasks;
 
-    private readonly List<(Animator animator, string trigger, float delay, GameObject target, string method)> clipEvents = new List<(Animator, string, float, GameObject, string)>();
-    private readonly List<(float at, GameObject target, string method)> dueEvents = new List<(float, GameObject, string)>();
+    /// <summary>The scene built last, whose clips Step plays.</summary>
+    public static DayScene current;
+
+    private const float PromptTime = 2f, PromptBorderScale = 2f;
+    private readonly List<(Animator animator, string clip, float delay, GameObject target, string method, float repeat)> clipEvents = new List<(Animator, string, float, GameObject, string, float)>();
+    private readonly List<(float at, GameObject target, string method, Animator animator, string clip, float repeat)> dueEvents = new List<(float, GameObject, string, Animator, string, float)>();
+    private readonly Dictionary<Animator, (int triggers, string playing)> seen = new Dictionary<Animator, (int, string)>();
+    private readonly HashSet<(Animator, string)> boolsOn = new HashSet<(Animator, string)>();
+    private readonly Dictionary<Transform, float> promptsShown = new Dictionary<Transform, float>();
     private GameObject dialogueOverlay, prefabs;
     private Image avatar;
     private RawImage nameBox;
     private Animator dialogueAnimator;
     private bool tasksShown;
-    private float transitionTime;
 
     private static Dictionary<FieldInfo, object> firstStatics;
+
+    static DayScene()
+    {
+        SceneManager.sceneLoaded += Load;
+    }
 
     /// <summary>
     /// A new game: the engine's world is emptied and the game's static state is as it was before
@@ -69,7 +80,12 @@ public class DayScene
     /// </summary>
     public DayScene(int day)
     {
+        // The project's script execution order: what opens an overlay or pauses the game reads
+        // its keys before the overlays do.
+        Engine.executionOrder[typeof(Interactable)] = -1;
+        Engine.executionOrder[typeof(CanvasManager)] = -1;
         SceneManager.SetActiveScene("Day" + day);
+        current = this;
         Managers();
         Player();
         Areas();
@@ -94,6 +110,16 @@ public class DayScene
                     placeholder.SetActive(field.Name == "cross");
                     field.SetValue(dayScript, placeholder);
                 }
+                else if (field.FieldType == typeof(GameObject[]))
+                {
+                    field.SetValue(dayScript, new[] { Make(field.Name + "1", new Vector3(1, 0.8f, 0), dayObj), Make(field.Name + "2", new Vector3(2, 0.8f, 0), dayObj) });
+                }
+                else if (field.FieldType == typeof(Interactable))
+                {
+                    // The day's own prayer, started by its script, stands by the prayer overlay.
+                    field.SetValue(dayScript, Interactable(field.Name, new Vector3(300, -2, 0), global::Interactable.interactionType.Prayer,
+                        ("overlay", prayerOverlay), ("cameraPos", prayerOverlay)).GetComponent<Interactable>());
+                }
                 else if (field.FieldType == typeof(DialogueTrigger))
                 {
                     DialogueTrigger trigger = Make(field.Name, new Vector3(0, 0, 0), dayObj).AddComponent<DialogueTrigger>();
@@ -104,6 +130,14 @@ public class DayScene
             // The day's opening clip shows the player and ends the opening.
             Event(dayAnimator, "", 1f, dayObj, "ShowPlayer");
             Event(dayAnimator, "", 2f, dayObj, "DayStartEnded");
+            // Day 2's church cutscene leads into its dialogue; day 5's well drops her into the cave.
+            Event(dayAnimator, "startCutscene", 1f, dayObj, "TriggerDialogue");
+            Event(dayAnimator, "toWell", 0.5f, dayObj, "SetupPlayer");
+            Event(dayAnimator, "toWell", 1f, dayObj, "TransitionToWellEnded");
+            if (day == 5)
+            {
+                Engine.Get<GameObject>(dayScript, "caveEntry").transform.position = new Vector3(150, 3, 0);
+            }
         }
         Event(dayAnimator, "startDayEnd", 1f, dayObj, "EndDay");
     }
@@ -162,25 +196,44 @@ public class DayScene
     }
 
     /// <summary>
-    /// When the trigger is set on the animator, its clip sends the method after the delay; an
-    /// empty trigger fires once from the scene's start.
+    /// When the clip starts (its trigger is set, its bool turns on or its state is played), it
+    /// sends the method after the delay, and with a repeat again every repeat seconds while its
+    /// bool stays on; an empty clip fires once from the scene's start.
     /// </summary>
-    public void Event(Animator animator, string trigger, float delay, GameObject target, string method)
+    public void Event(Animator animator, string clip, float delay, GameObject target, string method, float repeat = 0)
     {
-        if (trigger == "")
+        if (clip == "")
         {
-            dueEvents.Add((Time.time + delay, target, method));
+            dueEvents.Add((Time.time + delay, target, method, animator, clip, repeat));
         }
         else
         {
-            clipEvents.Add((animator, trigger, delay, target, method));
+            clipEvents.Add((animator, clip, delay, target, method, repeat));
+        }
+    }
+
+    /// <summary>
+    /// Builds the scene that the game loads, as the engine loads a scene file: "DayN" is that
+    /// day's scene, an end screen holds its button, and MainMenu has no script of this project.
+    /// </summary>
+    private static void Load(Scene scene)
+    {
+        if (scene.name.StartsWith("Day"))
+        {
+            new DayScene(scene.name.Last() - '0');
+        }
+        else if (scene.name.StartsWith("EndScreen"))
+        {
+            GameObject endScreen = Make(scene.name, new Vector3(0, 0, 0), null, "Untagged", typeof(RectTransform), typeof(Canvas));
+            Make("MainMenuButton", new Vector3(0, 0, 0), endScreen, "Untagged", typeof(RectTransform)).AddComponent<EndScreenUI>();
+            current = null;
         }
     }
 
     public void Step()
     {
         Engine.Step();
-        Clips();
+        current?.Clips();
     }
 
     public void Run(float seconds)
@@ -231,8 +284,9 @@ public class DayScene
     }
 
     /// <summary>
-    /// The clips' events: the task list fills when its show clip plays and empties when it has
-    /// hidden; the door transition moves the player halfway and gives back movement at its end.
+    /// The clips: the task list fills when its show clip plays and empties when it has hidden;
+    /// each prayer prompt's border shrinks from the prefab's scale to nothing over the prompt's
+    /// time; the events of every clip that starts are sent when due.
     /// </summary>
     private void Clips()
     {
@@ -242,38 +296,53 @@ public class DayScene
             taskListUI.gameObject.SendMessage(tasksShown ? "UpdateTasks" : "DestroyTasks");
         }
 
-        if (transitionAnimator && transitionAnimator.GetBool("teleportTransition"))
+        foreach (Transform prompt in game.transform)
         {
-            transitionTime += Time.deltaTime;
-            if (transitionTime >= 0.5f && transitionTime - Time.deltaTime < 0.5f)
-            {
-                transition.SendMessage("TeleportPlayer");
-            }
-            if (transitionTime >= 1f)
-            {
-                transition.SendMessage("TeleportPlayerFinished");
-            }
-        }
-        else
-        {
-            transitionTime = 0;
+            float shown = promptsShown.TryGetValue(prompt, out float at) ? at : promptsShown[prompt] = Time.time;
+            float scale = PromptBorderScale * Math.Max(0, 1 - (Time.time - shown) / PromptTime);
+            prompt.GetComponent<KeyEvent>().circleBorder.transform.localScale = new Vector3(scale, scale, 1);
         }
 
-        foreach ((Animator animator, string trigger, float delay, GameObject target, string method) in clipEvents)
+        List<(Animator, string)> started = new List<(Animator, string)>();
+        foreach (Animator animator in clipEvents.Select(e => e.animator).Distinct().Where(a => a).ToArray())
         {
-            if (animator && animator.triggers.Remove(trigger))
+            (int triggers, string playing) before = seen.TryGetValue(animator, out var last) ? last : (0, "");
+            started.AddRange(animator.triggers.Skip(before.triggers).Select(trigger => (animator, trigger)));
+            if (animator.playing != before.playing)
             {
-                dueEvents.Add((Time.time + delay, target, method));
+                started.Add((animator, animator.playing));
+            }
+            seen[animator] = (animator.triggers.Count, animator.playing);
+        }
+        foreach ((Animator animator, string clip) in clipEvents.Select(e => (e.animator, e.clip)).Distinct().ToArray())
+        {
+            if (!animator || !animator.GetBool(clip))
+            {
+                boolsOn.Remove((animator, clip));
+            }
+            else if (boolsOn.Add((animator, clip)))
+            {
+                started.Add((animator, clip));
             }
         }
-        foreach ((float at, GameObject target, string method) due in dueEvents.ToArray())
+        foreach ((Animator animator, string clip, float delay, GameObject target, string method, float repeat) in clipEvents.ToArray())
+        {
+            dueEvents.AddRange(started.Where(s => s == (animator, clip)).Select(s => (Time.time + delay, target, method, animator, clip, repeat)));
+        }
+
+        foreach ((float at, GameObject target, string method, Animator animator, string clip, float repeat) due in dueEvents.ToArray())
         {
             if (Time.time >= due.at - 1e-4f)
             {
                 dueEvents.Remove(due);
-                if (due.target)
+                // A repeating event plays only while its bool is on.
+                if (due.target && (due.repeat == 0 || (due.animator && due.animator.GetBool(due.clip))))
                 {
                     due.target.SendMessage(due.method);
+                    if (due.repeat > 0)
+                    {
+                        dueEvents.Add((due.at + due.repeat, due.target, due.method, due.animator, due.clip, due.repeat));
+                    }
                 }
             }
         }
@@ -379,6 +448,9 @@ public class DayScene
         transition = Make("Transition", new Vector3(0, 0, 0));
         transitionAnimator = transition.AddComponent<Animator>();
         Add<TransitionAnimator>(transition, ("animator", transitionAnimator));
+        // The transition moves the player halfway and gives back movement at its end.
+        Event(transitionAnimator, "teleportTransition", 0.5f, transition, "TeleportPlayer");
+        Event(transitionAnimator, "teleportTransition", 1f, transition, "TeleportPlayerFinished");
 
         if (UnityEngine.Object.FindFirstObjectByType<EndingScore>() == null)
         {
@@ -418,6 +490,9 @@ public class DayScene
             ("textAboveObj", textAboveObj), ("noFriction", Asset<PhysicsMaterial2D>("NoFriction")));
         Add<Attack>(player, ("attackRange", new Vector2(1f, 1f)), ("attackDamage", 1), ("enemyLayer", (LayerMask)(1 << EnemyLayer)),
             ("colliderOffset", new Vector3(0.8f, 0, 0)), ("animator", playerAnimator));
+        // The swing hits at its middle frame; the walk clip steps twice a second.
+        Event(playerAnimator, "isAttacking", 0.2f, player, "DealDamage");
+        Event(playerAnimator, "isWalking", 0.25f, player, "PlayWalkSound", 0.5f);
 
         mainCamera = Make("Main Camera", new Vector3(0, 2, -10), null, "MainCamera");
         mainCamera.AddComponent<Camera>();
@@ -432,7 +507,7 @@ public class DayScene
 
     /// <summary>
     /// The convent: Aika's room and the corridor inside the building, the courtyard outside,
-    /// the floor on the ground layer and walls at both ends.
+    /// the floor on the ground layer, walls at both ends of her room, and the cave.
     /// </summary>
     private void Areas()
     {
@@ -440,13 +515,19 @@ public class DayScene
         Trigger("AikaRoom", "Room", new Vector3(0, 2, 0), new Vector2(16, 6));
         Trigger("Corridor", "Room", new Vector3(26, 2, 0), new Vector2(28, 6));
         Trigger("Courtyard", "Outside", new Vector3(70, 3, 0), new Vector2(60, 10));
-        GameObject floor = Make("Floor", new Vector3(40, -0.45f, 0));
+        GameObject floor = Make("Floor", new Vector3(40, -0.5f, 0));
         floor.layer = GroundLayer;
         Add<BoxCollider2D>(floor, ("size", new Vector2(120, 1)));
         foreach (float x in new[] { -8.5f, 8.5f })
         {
             Add<BoxCollider2D>(Make("Wall", new Vector3(x, 2, 0), null, "Walls"), ("size", new Vector2(1, 6)));
         }
+        // The cave below the well, with the ground that ends a fall into it.
+        Trigger("Cave", "Cave", new Vector3(150, 3, 0), new Vector2(20, 8));
+        Trigger("CaveGround", "Ground", new Vector3(150, 0.1f, 0), new Vector2(20, 0.4f));
+        GameObject caveFloor = Make("CaveFloor", new Vector3(150, -0.5f, 0));
+        caveFloor.layer = GroundLayer;
+        Add<BoxCollider2D>(caveFloor, ("size", new Vector2(20, 1)));
     }
 
     /// <summary>
@@ -460,6 +541,8 @@ public class DayScene
         booksOverlay = Make("BooksOverlay", new Vector3(200, 2, 0), minigameOverlays);
         bookContainer = Make("BookContainer", new Vector3(200, 2, 0), booksOverlay);
         GameObject shelf = Make("Shelf", new Vector3(200, 4, 0), booksOverlay);
+        // The table that the books stand on, and where a book let go outside its slot comes to rest.
+        Add<BoxCollider2D>(Make("Table", new Vector3(200, 0.1f, 0), booksOverlay), ("size", new Vector2(12, 1)));
         GameObject bookshelfIncompleted = Make("BookshelfIncompleted", new Vector3(220, 2, 0));
         for (int i = 1; i <= 5; i++)
         {
@@ -482,8 +565,8 @@ public class DayScene
             GameObject key = Make("Key" + character, new Vector3(0, 0, 0), prefabs);
             key.AddComponent<SpriteRenderer>();
             GameObject border = Make("CircleBorder", new Vector3(0, 0, 0), key);
-            border.transform.localScale = new Vector3(2, 2, 1);
-            Add<KeyEvent>(key, ("circleBorder", border), ("time", 2f), ("character", character));
+            border.transform.localScale = new Vector3(PromptBorderScale, PromptBorderScale, 1);
+            Add<KeyEvent>(key, ("circleBorder", border), ("time", PromptTime), ("character", character));
             return key;
         }).ToArray();
         Add<InteractionPrayer>(prayerOverlay, ("mainCamera", mainCamera), ("game", game), ("slider", scoreBar), ("target", 3),
@@ -504,6 +587,8 @@ public class DayScene
         Add<Rigidbody2D>(match, ("bodyType", RigidbodyType2D.Kinematic));
         Add<BoxCollider2D>(match, ("size", new Vector2(0.2f, 1f)), ("isTrigger", true));
         Add<Matches>(match, ("speedNeeded", 0.5f), ("animator", match.AddComponent<Animator>()));
+        // The lighting-up clip ends in the burning loop.
+        Event(match.GetComponent<Animator>(), "MatchLightingUp", 0.5f, match, "MatchLighting");
         candlesOverlay.SetActive(false);
     }
 
@@ -563,6 +648,8 @@ public class DayScene
         Make("RatCorpse", position, rat).SetActive(false);
         Add<Npc>(rat, ("npcType", Npc.NpcType.Rat), ("player", player), ("health", 2), ("speed", 1f), ("flipTimeMin", 2f),
             ("flipTimeMax", 5f), ("hitColor", Color.red), ("hitColorTime", 0.2f), ("animator", rat.AddComponent<Animator>()));
+        // The death clip ends by leaving the corpse.
+        Event(rat.GetComponent<Animator>(), "isDead", 1f, rat, "ReplaceCorpse");
         return rat;
     }
 
@@ -580,18 +667,19 @@ public class DayScene
         GameObject introHand = Make("IntroHand", new Vector3(-2.7f, 0.8f, 0));
         book = Pickable("Book", new Vector3(-3, 0.8f, 0));
 
-        prayer = Interactable("Prayer", new Vector3(5, 0.8f, 0), global::Interactable.interactionType.Prayer, ("overlay", prayerOverlay));
+        prayer = Interactable("Prayer", new Vector3(5, 0.8f, 0), global::Interactable.interactionType.Prayer, ("overlay", prayerOverlay), ("cameraPos", prayerOverlay));
         prayer.SetActive(false);
         Engine.Set(prayerOverlay.GetComponent<InteractionPrayer>(), "prayerObj", prayer);
 
-        candlestick = Interactable("Candle", new Vector3(-6, 0.8f, 0), global::Interactable.interactionType.Candles, ("overlay", candlesOverlay));
+        candlestick = Interactable("Candle", new Vector3(-6, 0.8f, 0), global::Interactable.interactionType.Candles, ("overlay", candlesOverlay), ("cameraPos", candlesOverlay));
         GameObject flames = Make("Flames", new Vector3(-6, 1.4f, 0), candlestick);
         Make("Flame", new Vector3(-6, 1.4f, 0), flames).AddComponent<SpriteRenderer>();
         flames.SetActive(false);
         GameObject candleLight = Make("CandleLight", new Vector3(-6, 1.4f, 0), candlestick);
         candleLight.SetActive(false);
         candlestick.AddComponent<Rigidbody2D>();
-        Add<Pickable>(candlestick, ("colliders", new Collider2D[0])).enabled = false;
+        Collider2D[] colliders = { candlestick.GetComponent<Collider2D>(), Add<BoxCollider2D>(candlestick, ("size", new Vector2(0.4f, 0.8f))) };
+        Add<Pickable>(candlestick, ("colliders", colliders)).enabled = false;
         Engine.Set(match.GetComponent<Matches>(), "candlestick", Add<Candles>(candlestick, ("flames", flames), ("candleLight", candleLight)));
 
         GameObject dinningNuns = Make("DinningNuns", new Vector3(20, 0.8f, 0));

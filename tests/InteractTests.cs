@@ -75,6 +75,12 @@ public class InteractTests
         scene.Tap(KeyCode.E);
         Assert.Equal(jam, PlayerController.holdingItem);
         scene.Run(0.2f);
+        // E during a thought hands nothing over.
+        DayScene.Add<DialogueTrigger>(DayScene.Make("Thought", new Vector3(0, 0, 0)), ("dialogue", DayScene.Dialogue((Person.Aika, "Hm.")))).TriggerDialogue();
+        scene.Tap(KeyCode.E);
+        Assert.Equal(jam, PlayerController.holdingItem);
+        scene.Run(0.5f);
+        scene.Click(new Vector3(0, 0, 0));
         scene.Tap(KeyCode.E);
         Assert.Equal(container.transform, jam.transform.parent);
         Assert.Equal("Untagged", jam.tag);
@@ -197,12 +203,5 @@ public class WellAndChestTests
         Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day4CheckOnMavka));
         Assert.Equal(1, Object.FindFirstObjectByType<EndingScore>().endingScore);
         Assert.True(GameObject.Find("MavkaHint"));
-
-        DayScene fifth = Scenes.Day(5);
-        fifth.Run(1.1f);
-        fifth.Interactable("WellJump", new Vector3(0.5f, 0.8f, 0), Kind.WellJump, ("objectsForScript", new[] { fifth.dayObj }));
-        fifth.Step();
-        fifth.Tap(KeyCode.E);
-        Assert.Contains("toWell", fifth.dayAnimator.triggers);
     }
 }

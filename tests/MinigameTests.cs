@@ -46,6 +46,10 @@ public class MinigameTests
         Assert.False(Interactable.isInteracting);
         Assert.True(PlayerController.canMove);
         Assert.False(CanvasManager.Instance.pause);
+        scene.Tap(KeyCode.E);
+        Assert.True(scene.booksOverlay.activeSelf);
+        scene.Tap(KeyCode.E);
+        Assert.False(scene.booksOverlay.activeSelf);
     }
 
     [Fact]
@@ -94,7 +98,11 @@ public class MinigameTests
         DayScene scene = Scenes.Day();
         scene.Walk(KeyCode.A, 1f);
         scene.Tap(KeyCode.E);
+        scene.Tap(KeyCode.E);
+        Assert.False(scene.candlesOverlay.activeSelf);
+        scene.Tap(KeyCode.E);
         Assert.True(scene.candlesOverlay.activeSelf);
+        Assert.Equal((400f, 2f), (scene.mainCamera.transform.position.x, scene.mainCamera.transform.position.y));
         Assert.Equal("matchBurning", scene.sources[11].clip.name);
 
         Mouse(scene, new Vector3(396, 1, 0));
@@ -116,7 +124,9 @@ public class MinigameTests
             Mouse(scene, new Vector3(x, 3, 0));
         }
         Input.SetMouseButton(0, false);
-        scene.Step();
+        scene.Run(0.5f);
+        Assert.Equal("MatchLighting", scene.match.GetComponent<Animator>().playing);
+        Assert.Equal(0.2f, scene.sources[11].volume);
 
         Assert.Equal("Pickable", scene.candlestick.tag);
         Assert.True(scene.candlestick.GetComponent<Pickable>().enabled);
@@ -145,21 +155,26 @@ public class MinigameTests
         scene.Tap(KeyCode.E);
         Assert.True(scene.prayerOverlay.activeSelf);
 
-        Answer(scene, false, false);
+        Assert.Equal(Color.lightCoral, scene.Answer(false, false).GetComponent<SpriteRenderer>().color);
         Assert.Equal(0, InteractionPrayer.score);
-        Answer(scene, true, false);
+        Assert.Equal(Color.lightCoral, scene.Answer(true, false).GetComponent<SpriteRenderer>().color);
         Assert.Equal(0, InteractionPrayer.score);
-        Answer(scene, true, true);
-        Answer(scene, true, true);
+        Assert.Equal(Color.lightGreen, scene.Answer(true, true).GetComponent<SpriteRenderer>().color);
+        // One press answers one prompt: the next one, already out, is not judged by it.
+        KeyEvent answered = scene.Answer(true, true, true);
+        Assert.False(scene.game.transform.Cast<Transform>().Single(t => t != answered.transform).GetComponent<KeyEvent>().pressed);
         Assert.Equal(2, InteractionPrayer.score);
         Assert.Equal(2, scene.scoreBar.value);
-        KeyEvent missed = Prompt(scene);
-        scene.Run(2.1f);
-        Assert.Equal(Color.lightCoral, missed.GetComponent<SpriteRenderer>().color);
+        scene.Run(0.3f);
+        SpriteRenderer missed = scene.game.transform.GetChild(0).GetComponent<SpriteRenderer>();
+        for (int i = 0; i < 150 && !missed.color.Equals(Color.lightCoral); i++)
+        {
+            scene.Step();
+        }
         Assert.Equal(1, InteractionPrayer.score);
         while (InteractionPrayer.score < 3)
         {
-            Answer(scene, true, true);
+            scene.Answer(true, true);
         }
         scene.Run(4f);
 
@@ -170,31 +185,5 @@ public class MinigameTests
         Assert.True(PlayerController.canMove);
         Assert.False(Interactable.isInteracting);
         Assert.True(scene.sources[22].mute);
-    }
-
-    /// <summary>The oldest prompt still waiting for its key.</summary>
-    private static KeyEvent Prompt(DayScene scene)
-    {
-        for (int i = 0; i < 300; i++)
-        {
-            KeyEvent prompt = scene.game.transform.Cast<Transform>().Select(t => t.GetComponent<KeyEvent>()).FirstOrDefault(k => !k.pressed && Engine.Get<float>(k, "timer") > 0.5f);
-            if (prompt != null && prompt.transform == scene.game.transform.GetChild(0))
-            {
-                return prompt;
-            }
-            scene.Step();
-        }
-        throw new System.TimeoutException("no prompt");
-    }
-
-    private static void Answer(DayScene scene, bool rightKey, bool onTime)
-    {
-        KeyEvent prompt = Prompt(scene);
-        if (onTime)
-        {
-            prompt.circleBorder.transform.localScale = new Vector3(1, 1, 1);
-        }
-        scene.Tap(rightKey ? System.Enum.Parse<KeyCode>(prompt.character) : KeyCode.Alpha1);
-        Assert.Equal(rightKey && onTime ? Color.lightGreen : Color.lightCoral, prompt.GetComponent<SpriteRenderer>().color);
     }
 }

@@ -16,6 +16,17 @@ public class PhysicsTests
         Assert.True(scene.textAboveObj.activeSelf);
         Assert.Equal("Press E to take the jam", scene.textAbove.text);
         Assert.True(jam.transform.GetChild(0).gameObject.activeSelf);
+
+        // A farther pickable that comes after the closest one leaves the closest one's text on.
+        GameObject comb = DayScene.Pickable("Comb", scene.player.transform.position + new Vector3(-0.8f, 0, 0), "Press E to take the comb");
+        scene.Run(0.1f);
+        Assert.Equal(jam, PlayerController.currentClosestObject);
+        scene.Walk(KeyCode.A, 0.2f);
+        Assert.Equal(comb, PlayerController.currentClosestObject);
+        scene.Walk(KeyCode.D, 0.2f);
+        Assert.Equal(jam, PlayerController.currentClosestObject);
+        Assert.True(scene.textAboveObj.activeSelf);
+        Assert.Equal("Press E to take the jam", scene.textAbove.text);
     }
 
     [Fact]

@@ -25,12 +25,25 @@ public class PlayerTests
         Assert.Equal(-1, scene.player.transform.localScale.x);
         Assert.False(scene.playerAnimator.GetBool("isWalking"));
 
+        // A jump rises and comes down on the floor; Space in the air does nothing; once landed she
+        // can jump again.
+        float floor = scene.player.transform.position.y;
         scene.Tap(KeyCode.Space);
-        Assert.Equal(4f, body.linearVelocity.y);
-        scene.Run(0.5f);
-        body.linearVelocity = new Vector2(0, 0);
+        Assert.InRange(body.linearVelocity.y, 3.5f, 4f);
+        scene.Run(0.3f);
+        Assert.True(scene.player.transform.position.y > floor + 0.5f);
         scene.Tap(KeyCode.Space);
+        Assert.True(body.linearVelocity.y < 1);
+        scene.Run(0.6f);
+        Assert.InRange(scene.player.transform.position.y, floor - 0.01f, floor + 0.01f);
         Assert.Equal(0f, body.linearVelocity.y);
+        scene.Tap(KeyCode.Space);
+        Assert.InRange(body.linearVelocity.y, 3.5f, 4f);
+        scene.Run(1f);
+
+        // The room's wall stops her.
+        scene.Walk(KeyCode.A, 4f);
+        Assert.InRange(scene.player.transform.position.x, -7.8f, -7.6f);
 
         PlayerController.canMove = false;
         float x = scene.player.transform.position.x;
@@ -91,6 +104,10 @@ public class PlayerTests
         Assert.Equal(3f, jamBody.linearVelocity.x, 3);
         Assert.Equal(6f, jamBody.angularVelocity, 3);
         Assert.False(scene.aikaHand.activeSelf);
+        // The thrown jam lands on the floor and stops there.
+        scene.Run(1f);
+        Assert.InRange(jam.transform.position.y, 0.18f, 0.2f);
+        Assert.Equal((0f, 0f), (jamBody.linearVelocity.x, jamBody.angularVelocity));
     }
 
     private static T Set<T>(GameObject obj, params (string, object)[] fields) where T : Component

@@ -15,37 +15,40 @@ public class StoryTests
         {
             DayScene.Set(rat.GetComponent<Npc>(), ("speed", 0f), ("canFlip", false));
         }
+        GameObject[] corpses = rats.Select(rat => rat.transform.GetChild(0).gameObject).ToArray();
         scene.Tap(KeyCode.F);
         Assert.False(scene.playerAnimator.GetBool("isAttacking"));
 
         scene.book.GetComponent<Pickable>().canAttack = true;
-        for (int hit = 0; hit < 4; hit++)
+        // The third hit lands on the first rat while its death clip still plays: it counts once.
+        for (int hit = 0; hit < 5; hit++)
         {
             scene.Tap(KeyCode.F);
             Assert.True(scene.playerAnimator.GetBool("isAttacking"));
             scene.Tap(KeyCode.F);
-            scene.player.SendMessage("DealDamage");
-            // The floor stops the hit rat's jump.
-            rats[hit / 2].GetComponent<Rigidbody2D>().linearVelocity = new Vector2(0, 0);
-            rats[hit / 2].transform.position = new Vector3(-2.2f, 0.8f, 0);
+            scene.Run(0.2f);
             if (hit == 0)
             {
                 Assert.Equal(Color.red, rats[0].GetComponent<SpriteRenderer>().color);
+                Assert.True(rats[0].transform.position.y > 0.3f);
             }
-            scene.Run(0.6f);
-            if (hit == 1)
+            if (hit == 2)
             {
                 Assert.True(rats[0].GetComponent<Animator>().GetBool("isDead"));
-                rats[0].SendMessage("ReplaceCorpse");
-                scene.Step();
+                Assert.Equal(1, scene.tasks[(int)TaskType.Day1KillRats].currentAmount);
             }
+            scene.Run(0.4f);
         }
-        Assert.Equal(4, scene.sources[10].played.Count);
-        Assert.Equal(4, scene.sources[9].played.Count);
-        Assert.False(rats[0]);
-        Assert.True(GameObject.Find("RatCorpse"));
+        // A hit rat comes down on the floor.
+        Assert.InRange(rats[1].transform.position.y, 0.18f, 0.2f);
+        Assert.Equal(5, scene.sources[10].played.Count);
+        Assert.Equal(5, scene.sources[9].played.Count);
         Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day1KillRats));
         Assert.True(DayManager.Instance.changeTime);
+        // Each death clip ends by leaving the rat's corpse.
+        scene.Run(1f);
+        Assert.False(rats[0] || rats[1]);
+        Assert.All(corpses, corpse => Assert.True(corpse.activeInHierarchy));
     }
 
     [Fact]
@@ -66,7 +69,7 @@ public class StoryTests
         DayScene.Set(nun.GetComponent<Npc>(), ("npcType", Npc.NpcType.Nun), ("stopNearPlayer", true));
         DayScene.Add<BoxCollider2D>(nun, ("size", new Vector2(3f, 2f)), ("isTrigger", true));
         scene.Run(0.5f);
-        Assert.False(Engine.Get<bool>(nun.GetComponent<Npc>(), "canMove"));
+        Assert.Equal(0f, nun.GetComponent<Rigidbody2D>().linearVelocity.x);
         Assert.False(nun.GetComponent<SpriteRenderer>().flipX);
         nun.transform.position = new Vector3(-4f, 0.8f, 0);
         scene.Run(2 / 60f);
@@ -92,6 +95,13 @@ public class StoryTests
         Assert.False(CanvasManager.Instance.pause);
         Assert.True(PlayerController.canMove);
 
+        // Resuming gives back only the movement there was: none while a dialogue runs.
+        DayScene.Add<DialogueTrigger>(DayScene.Make("Nun", new Vector3(0, 0, 0)), ("dialogue", DayScene.Dialogue((DialogueCharacter.Person.Vidana, "Wait.")))).TriggerDialogue();
+        scene.Tap(KeyCode.Escape);
+        scene.Tap(KeyCode.Escape);
+        Assert.False(CanvasManager.Instance.pause);
+        Assert.False(PlayerController.canMove);
+
         scene.booksOverlay.SetActive(true);
         scene.Tap(KeyCode.Escape);
         Assert.False(CanvasManager.Instance.pause);
@@ -109,11 +119,9 @@ public class StoryTests
 
         AudioManager.Instance.PlaySound(AudioManager.Instance.door, 1, 0.6f, 1.2f);
         Assert.Equal((0.6f, 1.2f, "door"), (scene.sources[1].volume, scene.sources[1].pitch, scene.sources[1].played.Last().name));
-        for (int i = 0; i < 30; i++)
-        {
-            scene.playerController.PlayWalkSound();
-        }
+        scene.Walk(KeyCode.D, 3f);
         string[] steps = scene.sources[0].played.Select(clip => clip.name).ToArray();
+        Assert.Equal(6, steps.Length);
         Assert.All(steps, step => Assert.StartsWith("walk", step));
         Assert.All(steps.Zip(steps.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
 
@@ -129,69 +137,81 @@ public class StoryTests
     public void EachDayOpensEndsIntoTheNextAndTheScoreChoosesTheEnding()
     {
         DayScene scene = Scenes.Day();
-        SceneManager.sceneLoaded += Build;
-        try
+        Assert.Equal(1, DayManager.Instance.currentDay);
+        for (int day = 2; day <= 6; day++)
         {
-            Assert.Equal(1, DayManager.Instance.currentDay);
             scene.dayObj.SendMessage("StartDayEnd");
             scene.Run(1.1f);
-            for (int day = 2; day <= 6; day++)
+            Assert.Equal("Day" + day, SceneManager.GetActiveScene().name);
+            scene = DayScene.current;
+            Assert.Equal(day, DayManager.Instance.currentDay);
+            Assert.Equal(0f, scene.player.GetComponent<SpriteRenderer>().color.a);
+            Assert.False(PlayerController.canMove);
+            scene.Run(2.1f);
+            Assert.Equal(1f, scene.player.GetComponent<SpriteRenderer>().color.a);
+            if (day == 2)
             {
-                Assert.Equal("Day" + day, SceneManager.GetActiveScene().name);
-                scene = current;
-                scene.Step();
-                Assert.Equal(day, DayManager.Instance.currentDay);
-                Assert.Equal(0f, scene.player.GetComponent<SpriteRenderer>().color.a);
-                Assert.False(PlayerController.canMove);
-                scene.Run(2.1f);
-                Assert.Equal(1f, scene.player.GetComponent<SpriteRenderer>().color.a);
-                if (day == 2)
+                // The church cutscene leads into its dialogue, then into the prayer.
+                Assert.True(PlayerController.canMove);
+                Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day2GoToChurch));
+                scene.dayObj.SendMessage("StartCutscene");
+                Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day2GoToChurch));
+                scene.Run(2.6f);
+                scene.Click(new Vector3(0, 0, 0));
+                Assert.True(scene.prayerOverlay.activeSelf);
+                while (InteractionPrayer.score < 3)
                 {
-                    Assert.True(PlayerController.canMove);
-                    Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day2GoToChurch));
-                    scene.dayObj.SendMessage("StartCutscene");
-                    Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day2GoToChurch));
-                    Assert.Contains("startCutscene", scene.dayAnimator.triggers);
+                    scene.Answer(true, true);
                 }
-                if (day == 6)
-                {
-                    Assert.Equal("Cross", PlayerController.holdingItem.name);
-                    TaskManager.Instance.AddEndingScore(1);
-                }
-                scene.dayObj.SendMessage("EndDay");
-                scene.Step();
+                scene.Run(4f);
+                Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day2TalkWithLada));
+                Assert.True(PlayerController.canMove);
             }
-            Assert.Equal("Day7", SceneManager.GetActiveScene().name);
-            current.dayObj.SendMessage("EndDay");
-            current.Step();
-            Assert.Equal("EndScreen1", SceneManager.GetActiveScene().name);
-            DayScene.Make("Button", new Vector3(0, 0, 0)).AddComponent<EndScreenUI>().gameObject.SendMessage("ToMainMenu");
-            Engine.Step();
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-
-            Scenes.Day(6).dayObj.SendMessage("EndDay");
-            Engine.Step();
-            Assert.Equal("Day8", SceneManager.GetActiveScene().name);
-            current.Run(2.1f);
-            Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day8GoToRiver));
-            current.dayObj.SendMessage("EndDay");
-            Engine.Step();
-            Assert.Equal("EndScreen2", SceneManager.GetActiveScene().name);
+            if (day == 5)
+            {
+                // The well drops her slowly into the cave, where she lands on its ground.
+                scene.Interactable("WellJump", scene.player.transform.position, Interactable.interactionType.WellJump, ("objectsForScript", new[] { scene.dayObj }));
+                scene.Step();
+                scene.Tap(KeyCode.E);
+                scene.Run(2f);
+                Assert.True(PlayerController.isInCave);
+                Assert.DoesNotContain("landed", scene.playerAnimator.triggers);
+                scene.Run(3f);
+                Assert.Contains("landed", scene.playerAnimator.triggers);
+            }
+            if (day == 6)
+            {
+                // After a day that ended in the cave, the camera follows her into the corridor.
+                Assert.Equal("Cross", PlayerController.holdingItem.name);
+                scene.Run(1.5f);
+                scene.Click(new Vector3(0, 0, 0));
+                scene.Door("CorridorDoor", scene.player.transform.position, KeyCode.W, DayScene.Make("CorridorSpot", new Vector3(30, 0.8f, 0)));
+                scene.Step();
+                scene.Tap(KeyCode.W);
+                scene.Run(1.1f);
+                Assert.InRange(scene.mainCamera.transform.position.x, 27f, 27.5f);
+                Assert.Empty(Engine.exceptions);
+                TaskManager.Instance.AddEndingScore(1);
+            }
         }
-        finally
-        {
-            SceneManager.sceneLoaded -= Build;
-        }
-    }
+        scene.dayObj.SendMessage("StartDayEnd");
+        scene.Run(1.1f);
+        Assert.Equal("Day7", SceneManager.GetActiveScene().name);
+        DayScene.current.dayObj.SendMessage("StartDayEnd");
+        scene.Run(1.1f);
+        Assert.Equal("EndScreen1", SceneManager.GetActiveScene().name);
+        GameObject.Find("MainMenuButton").SendMessage("ToMainMenu");
+        scene.Step();
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 
-    private static DayScene current;
-
-    private static void Build(Scene loaded)
-    {
-        if (loaded.name.StartsWith("Day"))
-        {
-            current = new DayScene(loaded.name.Last() - '0');
-        }
+        scene = Scenes.Day(6);
+        scene.dayObj.SendMessage("StartDayEnd");
+        scene.Run(3.2f);
+        Assert.Equal("Day8", SceneManager.GetActiveScene().name);
+        Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day8GoToRiver));
+        DayScene.current.dayObj.SendMessage("StartDayEnd");
+        scene.Run(1.1f);
+        Assert.Equal("EndScreen2", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -226,25 +246,30 @@ public class StoryTests
     public void ThingsThrownInTheRiverFireTheirEventsAndTheBucketLands()
     {
         DayScene scene = Scenes.Day(4);
-        scene.Run(2.1f);
-        GameObject river = DayScene.Trigger("River", "Water", new Vector3(60, 0, 0), new Vector2(4, 2));
-        GameObject splash = DayScene.Make("Splash", new Vector3(60, 0, 0), river);
+        scene.Run(3.5f);
+        scene.Click(new Vector3(0, 0, 0));
+        GameObject river = DayScene.Trigger("River", "Water", new Vector3(4.5f, 0, 0), new Vector2(3, 1));
+        GameObject splash = DayScene.Make("Splash", new Vector3(4.5f, 0, 0), river);
         splash.AddComponent<Animator>();
-        GameObject comb = DayScene.Pickable("Comb", new Vector3(55, 0.5f, 0));
+        GameObject comb = DayScene.Pickable("Comb", new Vector3(0.3f, 0.8f, 0));
         DayScene.Add<WaterObject>(comb, ("day4Script", scene.dayObj.GetComponent<Day4>()));
-        comb.GetComponent<Rigidbody2D>().linearVelocity = new Vector2(5, 0);
+        scene.Run(0.5f);
+        scene.Tap(KeyCode.E);
+        Input.SetKey(KeyCode.D, true);
+        scene.Run(0.5f);
+        scene.Tap(KeyCode.Q);
+        Input.SetKey(KeyCode.D, false);
         scene.Run(1f);
         Assert.False(comb);
         Assert.Contains("mavkaStart", scene.dayAnimator.triggers);
         Assert.Equal(-1, Object.FindFirstObjectByType<EndingScore>().endingScore);
         Assert.Equal("waterSplash", scene.sources[24].played.Last().name);
         Assert.Contains("makeSplash", splash.GetComponent<Animator>().triggers);
-        Assert.True(splash.transform.position.x < 60);
+        Assert.True(splash.transform.position.x < 4.5f);
 
         GameObject bucket = DayScene.Pickable("Bucket", new Vector3(20, 3, 0));
         DayScene.Add<Bucket>(bucket, ("triggerCollider", Engine.Get<Collider2D[]>(bucket.GetComponent<Pickable>(), "colliders")[1]));
         DayScene.Trigger("BasementFloor", "BasementFloor", new Vector3(20, 0, 0), new Vector2(4, 1));
-        bucket.GetComponent<Rigidbody2D>().linearVelocity = new Vector2(0, -3);
         scene.Run(1f);
         Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day4BringBucket));
         Assert.Equal(RigidbodyType2D.Static, bucket.GetComponent<Rigidbody2D>().bodyType);

@@ -69,9 +69,22 @@ public class WorldTests
         Assert.True(scene.sources[2].mute);
         Assert.Contains("Player", scene.lightRooms.targetSortingLayers);
 
-        scene.Door("CourtyardDoor", new Vector3(-3, 1, 0), KeyCode.W, DayScene.Make("Gate", new Vector3(45, 0.8f, 0)));
+        // The corridor shares her room's slot 6, which stays on through the door and back.
+        GameObject corridorDoor = scene.Door("CorridorDoor", new Vector3(30, 1, 0), KeyCode.W, scene.player);
+        scene.Door("RoomDoor", new Vector3(-3, 1, 0), KeyCode.W, corridorDoor);
         scene.Step();
         scene.Tap(KeyCode.W);
+        scene.Run(1.1f);
+        Assert.False(scene.sources[6].mute || scene.sources[4].mute);
+        DayScene.Set(corridorDoor.GetComponent<Door>(), ("location", DayScene.Make("RoomSpot", new Vector3(-3, 0.8f, 0))));
+        scene.Tap(KeyCode.W);
+        scene.Run(1.1f);
+        Assert.False(scene.sources[6].mute);
+        Assert.True(scene.sources[4].mute);
+
+        scene.Door("CourtyardDoor", new Vector3(-1, 1, 0), KeyCode.E, DayScene.Make("Gate", new Vector3(45, 0.8f, 0)));
+        scene.Walk(KeyCode.D, 0.7f);
+        scene.Tap(KeyCode.E);
         scene.Run(1.1f);
         Assert.True(PlayerController.isOutside);
         Assert.False(PlayerController.isInBuilding);
@@ -82,8 +95,9 @@ public class WorldTests
         Assert.False(scene.sources[2].mute);
         Assert.True(scene.sources[6].mute);
 
-        DayScene.Trigger("Cave", "Cave", new Vector3(150, 1, 0), new Vector2(10, 6));
-        scene.player.transform.position = new Vector3(150, 0.8f, 0);
+        scene.Door("CaveDoor", new Vector3(45, 1, 0), KeyCode.S, DayScene.Make("CaveSpot", new Vector3(150, 0.8f, 0)));
+        scene.Step();
+        scene.Tap(KeyCode.S);
         scene.Run(4f);
         Assert.False(scene.sources[23].mute);
         Assert.Equal(150f, scene.mainCamera.transform.position.x, 1);
@@ -100,6 +114,12 @@ public class WorldTests
         scene.Run(5.1f);
         Assert.InRange(Engine.Get<float>(DayManager.Instance, "worldTime"), 10.95f, 11f);
         Assert.False(DayManager.Instance.changeTime);
+        // A second change three seconds after the first still eases for its full five seconds.
+        DayManager.Instance.ChangeTime(2);
+        scene.Run(3f);
+        DayManager.Instance.ChangeTime(1.5f);
+        scene.Run(5.1f);
+        Assert.InRange(Engine.Get<float>(DayManager.Instance, "worldTime"), 14.3f, 14.45f);
 
         Engine.Set(DayManager.Instance, "worldTime", 23f);
         DayManager.Instance.ChangeTime(3);

@@ -45,7 +45,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Keeps its parameters, the triggers set in order and the state last played. The clips'
-    /// animation events are sent by the start and the tests with SendMessage.
+    /// animation events are sent by the scene builder with SendMessage.
     /// </summary>
     public class Animator : Behaviour
     {

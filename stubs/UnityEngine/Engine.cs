@@ -16,6 +16,11 @@ namespace UnityEngine
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         public static readonly List<Exception> exceptions = new List<Exception>();
+        /// <summary>
+        /// The project's script execution order: FixedUpdate, Update and LateUpdate reach lower
+        /// numbers first; types not named here are 0.
+        /// </summary>
+        public static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
         private static readonly List<Routine> routines = new List<Routine>();
         private static readonly List<Routine> invokes = new List<Routine>();
         private static readonly List<Object> toDestroy = new List<Object>();
@@ -170,16 +175,23 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// As in the engine, a behaviour enabled or activated during the pass is first called on
+        /// the next frame.
+        /// </summary>
         private static void Broadcast(string message)
         {
-            foreach (MonoBehaviour behaviour in ActiveBehaviours())
+            MonoBehaviour[] due = ActiveBehaviours().Where(Runs).OrderBy(b => executionOrder.TryGetValue(b.GetType(), out int order) ? order : 0).ToArray();
+            foreach (MonoBehaviour behaviour in due)
             {
-                if (behaviour.started && behaviour.enabled && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy)
+                if (Runs(behaviour))
                 {
                     Call(behaviour, message);
                 }
             }
         }
+
+        private static bool Runs(MonoBehaviour behaviour) => behaviour.started && behaviour.enabled && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy;
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body, string method = null)
         {
@@ -263,11 +275,11 @@ namespace UnityEngine
             }
             if (obj is GameObject gameObject)
             {
+                Physics2D.Removed(gameObject);
                 foreach (Transform child in gameObject.transform)
                 {
                     DestroyNow(child.gameObject);
                 }
-                Physics2D.Removed(gameObject);
                 gameObject.transform.parent?.children.Remove(gameObject.transform);
                 foreach (Component component in gameObject.components)
                 {

@@ -1,5 +1,6 @@
-// A plain stand-in for the Unity engine's 2D physics (not the engine itself): bodies move by their
-// velocity, with no gravity and no collision response; colliders are boxes by their bounds, and
+// A plain stand-in for the Unity engine's 2D physics (not the engine itself): Dynamic bodies fall
+// by gravity and solid colliders with no body of their own (floors, walls, shelves) stop them, with
+// simple floor friction; bodies do not push each other. Colliders are boxes by their bounds, and
 // their overlaps send the trigger and collision messages that src/ relies on. It also picks the
 // collider under the mouse for OnMouseDown, OnMouseDrag and OnMouseUp, and holds the camera.
 using System;
@@ -14,14 +15,27 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 linearVelocity;
+        internal Vector2 velocity;
+        // Set when a script gives the body a velocity; a body on the ground that keeps its old
+        // velocity loses it to friction.
+        internal bool velocitySet, grounded;
         public float angularVelocity;
         public float gravityScale = 1;
         public float mass = 1;
         public RigidbodyType2D bodyType;
         public PhysicsMaterial2D sharedMaterial;
 
-        public float linearVelocityY { get => linearVelocity.y; set => linearVelocity.y = value; }
+        public Vector2 linearVelocity
+        {
+            get => velocity;
+            set
+            {
+                velocity = value;
+                velocitySet = true;
+            }
+        }
+
+        public float linearVelocityY { get => velocity.y; set => linearVelocity = new Vector2(velocity.x, value); }
 
         public bool IsTouchingLayers(int layerMask) => Physics2D.Touching(this, layerMask);
 
@@ -94,6 +108,9 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        private const float Gravity = -9.81f;
+        // Resting bodies keep this much overlap with what holds them, so that they still touch it.
+        private const float Slop = 0.005f;
         private static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         private static GameObject mouseTarget;
 
@@ -130,16 +147,31 @@ namespace UnityEngine
 
         internal static void Simulate(float deltaTime)
         {
+            Collider2D[] colliders = Active<Collider2D>().ToArray();
+            Collider2D[] solids = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToArray();
             foreach (Rigidbody2D body in Active<Rigidbody2D>())
             {
+                if (body.bodyType == RigidbodyType2D.Dynamic)
+                {
+                    if (body.grounded && !body.velocitySet)
+                    {
+                        body.velocity.x = 0;
+                        body.angularVelocity = 0;
+                    }
+                    body.velocity.y += Gravity * body.gravityScale * deltaTime;
+                }
+                body.velocitySet = false;
                 if (body.bodyType != RigidbodyType2D.Static)
                 {
-                    body.transform.position += new Vector3(body.linearVelocity.x, body.linearVelocity.y, 0) * deltaTime;
+                    body.transform.position += new Vector3(body.velocity.x, body.velocity.y, 0) * deltaTime;
                     body.transform.Rotate(Vector3.forward, body.angularVelocity * deltaTime);
+                }
+                if (body.bodyType == RigidbodyType2D.Dynamic)
+                {
+                    Collide(body, colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body).ToArray(), solids);
                 }
             }
 
-            Collider2D[] colliders = Active<Collider2D>().ToArray();
             HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
             {
@@ -180,21 +212,70 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// As in the engine, a destroyed object's trigger contacts end while it is still whole.
+        /// Pushes the body out of each solid it overlaps, along the smaller overlap, and stops its
+        /// velocity into that solid; pushed up, it stands on the ground.
+        /// </summary>
+        private static void Collide(Rigidbody2D body, Collider2D[] own, Collider2D[] solids)
+        {
+            body.grounded = false;
+            foreach (Collider2D collider in own)
+            {
+                foreach (Collider2D solid in solids)
+                {
+                    Bounds a = collider.bounds, b = solid.bounds;
+                    if (!a.Intersects(b))
+                    {
+                        continue;
+                    }
+                    float overlapX = (a.size.x + b.size.x) / 2 - Math.Abs(a.center.x - b.center.x);
+                    float overlapY = (a.size.y + b.size.y) / 2 - Math.Abs(a.center.y - b.center.y);
+                    if (overlapY <= overlapX)
+                    {
+                        float side = a.center.y >= b.center.y ? 1 : -1;
+                        body.transform.position += new Vector3(0, side * Math.Max(0, overlapY - Slop), 0);
+                        body.velocity.y = body.velocity.y * side < 0 ? 0 : body.velocity.y;
+                        body.grounded |= side > 0;
+                    }
+                    else
+                    {
+                        float side = a.center.x >= b.center.x ? 1 : -1;
+                        body.transform.position += new Vector3(side * Math.Max(0, overlapX - Slop), 0, 0);
+                        body.velocity.x = body.velocity.x * side < 0 ? 0 : body.velocity.x;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// As in the engine, the trigger contacts of a destroyed object and its children end on both
+        /// sides while the whole object is still there.
         /// </summary>
         internal static void Removed(GameObject obj)
         {
             foreach ((Collider2D a, Collider2D b) in contacts.ToArray())
             {
-                if (a.gameObject == obj || b.gameObject == obj)
+                if (IsIn(a, obj) || IsIn(b, obj))
                 {
                     contacts.Remove((a, b));
                     if (a.isTrigger || b.isTrigger)
                     {
-                        Message(a.gameObject == obj ? b : a, "OnTriggerExit2D", a.gameObject == obj ? a : b);
+                        Message(a, "OnTriggerExit2D", b);
+                        Message(b, "OnTriggerExit2D", a);
                     }
                 }
             }
+        }
+
+        private static bool IsIn(Collider2D collider, GameObject obj)
+        {
+            for (Transform t = collider.transform; t != null; t = t.parent)
+            {
+                if (t == obj.transform)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool IsDynamic(Collider2D collider) => collider.attachedRigidbody?.bodyType == RigidbodyType2D.Dynamic;
