@@ -23,5 +23,8 @@ public class StartTests
     {
         Assert.Equal(0, Program.Main());
         Assert.False(PlayerController.isHoldingItem);
+        // The book thrown with Q has landed on the floor.
+        Assert.InRange(GameObject.Find("Book").transform.position.y, 0.18f, 0.2f);
+        Assert.Empty(Engine.exceptions);
     }
 }
