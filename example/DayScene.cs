@@ -130,10 +130,20 @@ public class DayScene
             // The day's opening clip shows the player and ends the opening.
             Event(dayAnimator, "", 1f, dayObj, "ShowPlayer");
             Event(dayAnimator, "", 2f, dayObj, "DayStartEnded");
-            // Day 2's church cutscene leads into its dialogue; day 5's well drops her into the cave.
-            Event(dayAnimator, "startCutscene", 1f, dayObj, "TriggerDialogue");
-            Event(dayAnimator, "toWell", 0.5f, dayObj, "SetupPlayer");
-            Event(dayAnimator, "toWell", 1f, dayObj, "TransitionToWellEnded");
+            // The days' story clips: the church cutscene, Vidana going away, the choice, Mavka, the
+            // well into the cave and the flashback.
+            (string clip, float delay, string method)[] story =
+            {
+                ("startCutscene", 1f, "TriggerDialogue"), ("vidanaGoesAway", 0.5f, "DestroyFlowersInVidanaHands"),
+                ("vidanaGoesAway", 1f, "DestroyVidana"), ("vidanaGoesAway", 1f, "DialogueAfterVidanaGoesAway"),
+                ("chooseAnimation", 1f, "ChooseAnimationEnded"), ("mavkaStart", 0.5f, "ShowMavka"), ("mavkaStart", 1f, "MavkaDialogue"),
+                ("toWell", 0.5f, "SetupPlayer"), ("toWell", 1f, "TransitionToWellEnded"), ("startFlashback", 0.5f, "PlayFlashback1Sound"),
+                ("startFlashback", 1f, "PlayFlashback2Sound"), ("startFlashback", 1.5f, "DialogueAfterFlashbackTrigger")
+            };
+            foreach ((string clip, float delay, string method) in story)
+            {
+                Event(dayAnimator, clip, delay, dayObj, method);
+            }
             if (day == 5)
             {
                 Engine.Get<GameObject>(dayScript, "caveEntry").transform.position = new Vector3(150, 3, 0);

@@ -261,7 +261,7 @@ public class StoryTests
         Input.SetKey(KeyCode.D, false);
         scene.Run(1f);
         Assert.False(comb);
-        Assert.Contains("mavkaStart", scene.dayAnimator.triggers);
+        Assert.True(Engine.Get<GameObject>(scene.dayObj.GetComponent<Day4>(), "spriteMavka").activeSelf);
         Assert.Equal(-1, Object.FindFirstObjectByType<EndingScore>().endingScore);
         Assert.Equal("waterSplash", scene.sources[24].played.Last().name);
         Assert.Contains("makeSplash", splash.GetComponent<Animator>().triggers);
