@@ -60,8 +60,9 @@ public class StoryTests
         float speed = rat.GetComponent<Rigidbody2D>().linearVelocity.x;
         scene.Run(6f);
         Assert.NotEqual(5f, rat.transform.position.x);
-        rat.transform.position = new Vector3(8.2f, 0.3f, 0);
+        // Put against the wall it walks towards, it turns.
         float before = rat.GetComponent<Rigidbody2D>().linearVelocity.x;
+        rat.transform.position = new Vector3(before > 0 ? 8.2f : -8.2f, 0.3f, 0);
         scene.Run(2 / 60f);
         Assert.Equal(-before, rat.GetComponent<Rigidbody2D>().linearVelocity.x);
 
