@@ -83,8 +83,10 @@ public class Book : MonoBehaviour
 
     private void PlaceBook(Collider2D placeCollider)
     {
-        // Kinematic stops physics from moving the book once it is parented to the slot.
+        // Kinematic stops gravity once it is parented to the slot; the fall speed it gained is
+        // dropped too, as a Kinematic body still moves by its velocity.
         bookRb.bodyType = RigidbodyType2D.Kinematic;
+        bookRb.linearVelocity = Vector2.zero;
         bookCol.enabled = false;
         transform.position = placeCollider.transform.position;
         transform.rotation = placeCollider.transform.rotation;

@@ -15,7 +15,6 @@ public class CanvasManager : MonoBehaviour
     private Canvas textAboveCanvas;
 
     public bool pause;
-    private bool canMoveBeforePause;
 
     private void Awake()
     {
@@ -59,11 +58,7 @@ public class CanvasManager : MonoBehaviour
         dialogueOverlayCanvas.enabled = !pause;
         tasksOverlayCanvas.enabled = !pause;
         textAboveCanvas.enabled = !pause;
-        // Resuming gives back the movement that was there before the pause.
-        if (pause)
-        {
-            canMoveBeforePause = PlayerController.canMove;
-        }
-        PlayerController.canMove = !pause && canMoveBeforePause;
+        // Movement is held by the pause flag (PlayerController), so what the game gives back or
+        // takes away under the menu is hers when it resumes.
     }
 }

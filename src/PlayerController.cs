@@ -128,7 +128,7 @@ public class PlayerController : MonoBehaviour
 
         // Facing is changed only while movement input is non-zero, so the player keeps the last
         // direction when standing still.
-        if (canMove)
+        if (canMove && !CanvasManager.Instance.pause)
         {
             CheckInput();
 
@@ -230,7 +230,7 @@ public class PlayerController : MonoBehaviour
 
     private void Walk()
     {
-        if (canMove)
+        if (canMove && !CanvasManager.Instance.pause)
         {
             if (moveDirX == 0)
             {

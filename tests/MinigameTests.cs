@@ -40,6 +40,10 @@ public class MinigameTests
         Assert.False(GameObject.Find("BookshelfIncompleted"));
         scene.Run(5f);
         Assert.InRange(Engine.Get<float>(DayManager.Instance, "worldTime"), 10.9f, 11f);
+        for (int i = 1; i <= 5; i++)
+        {
+            Assert.Equal(GameObject.Find("Books" + i + "Place").transform.position, GameObject.Find("Books" + i).transform.position);
+        }
 
         scene.Tap(KeyCode.Escape);
         Assert.False(scene.booksOverlay.activeSelf);

@@ -81,22 +81,30 @@ public class StoryTests
     public void EscapePausesAndResumesButNotOverAMinigameOrTheControls()
     {
         DayScene scene = Scenes.Day();
+        scene.Door("AikaRoomDoor", scene.player.transform.position, KeyCode.W, DayScene.Make("CorridorSpot", new Vector3(30, 0.8f, 0)));
+        scene.Step();
+        scene.Tap(KeyCode.W);
+        scene.Run(0.13f);
         scene.Tap(KeyCode.Escape);
         Assert.True(CanvasManager.Instance.pause);
         Assert.True(scene.menuOverlay.activeSelf);
         Assert.False(GameObject.Find("DialogueOverlay").GetComponent<Canvas>().enabled);
         Assert.False(scene.textAboveObj.transform.parent.GetComponent<Canvas>().enabled);
-        Assert.False(PlayerController.canMove);
 
+        // The door's transition gives movement back under the menu: she stays still until resumed.
+        scene.Run(1.2f);
+        scene.Walk(KeyCode.D, 0.5f);
+        Assert.Equal(30, scene.player.transform.position.x);
         scene.menuOverlay.SendMessage("ShowControls", true);
         scene.Tap(KeyCode.Escape);
         Assert.True(CanvasManager.Instance.pause);
         scene.menuOverlay.SendMessage("ShowControls", false);
         scene.Tap(KeyCode.Escape);
         Assert.False(CanvasManager.Instance.pause);
-        Assert.True(PlayerController.canMove);
+        scene.Walk(KeyCode.D, 0.5f);
+        Assert.True(scene.player.transform.position.x > 31);
 
-        // Resuming gives back only the movement there was: none while a dialogue runs.
+        // Resumed during a dialogue, she still cannot move.
         DayScene.Add<DialogueTrigger>(DayScene.Make("Nun", new Vector3(0, 0, 0)), ("dialogue", DayScene.Dialogue((DialogueCharacter.Person.Vidana, "Wait.")))).TriggerDialogue();
         scene.Tap(KeyCode.Escape);
         scene.Tap(KeyCode.Escape);
