@@ -50,6 +50,7 @@ public class DayScene
     private bool tasksShown;
 
     private static Dictionary<FieldInfo, object> firstStatics;
+    private static Task[] gameTasks;
 
     static DayScene()
     {
@@ -73,12 +74,23 @@ public class DayScene
         {
             field.Key.SetValue(null, field.Value);
         }
+
+        // The task assets outlive the scenes of a game; each day's Start clears them.
+        gameTasks = Enum.GetValues(typeof(TaskType)).Cast<TaskType>().Select(type => Asset<Task>(type.ToString())).ToArray();
+        foreach (Task task in gameTasks)
+        {
+            task.taskText = task.name;
+        }
+        gameTasks[(int)TaskType.Day1KillRats].requiredAmount = 2;
+        gameTasks[(int)TaskType.LightFireplaces].requiredAmount = 2;
+        gameTasks[(int)TaskType.LitCandles].requiredAmount = 1;
+        gameTasks[(int)TaskType.Day3CollectHellebores].requiredAmount = 5;
     }
 
     /// <summary>
-    /// Builds the scene "Day" + day. Day 1 is the scene of the start, with its intro off.
+    /// Builds the scene "Day" + day. Day 1 plays its intro only when asked, as the start does.
     /// </summary>
-    public DayScene(int day)
+    public DayScene(int day, bool intro = false)
     {
         // The project's script execution order: what opens an overlay or pauses the game reads
         // its keys before the overlays do.
@@ -95,7 +107,7 @@ public class DayScene
         dayAnimator = dayObj.AddComponent<Animator>();
         if (day == 1)
         {
-            Day1();
+            Day1(intro);
         }
         else
         {
@@ -134,7 +146,7 @@ public class DayScene
             // well into the cave and the flashback.
             (string clip, float delay, string method)[] story =
             {
-                ("startCutscene", 1f, "TriggerDialogue"), ("vidanaGoesAway", 0.5f, "DestroyFlowersInVidanaHands"),
+                ("startCutscene", 0.5f, "PlayWalkSound"), ("startCutscene", 1f, "TriggerDialogue"), ("vidanaGoesAway", 0.5f, "DestroyFlowersInVidanaHands"),
                 ("vidanaGoesAway", 1f, "DestroyVidana"), ("vidanaGoesAway", 1f, "DialogueAfterVidanaGoesAway"),
                 ("chooseAnimation", 1f, "ChooseAnimationEnded"), ("mavkaStart", 0.5f, "ShowMavka"), ("mavkaStart", 1f, "MavkaDialogue"),
                 ("toWell", 0.5f, "SetupPlayer"), ("toWell", 1f, "TransitionToWellEnded"), ("startFlashback", 0.5f, "PlayFlashback1Sound"),
@@ -143,6 +155,12 @@ public class DayScene
             foreach ((string clip, float delay, string method) in story)
             {
                 Event(dayAnimator, clip, delay, dayObj, method);
+            }
+            if (day >= 7)
+            {
+                // The endings' openings: a woman's laughter on Day 7, and she walks in.
+                Event(dayAnimator, "", 0.5f, dayObj, "Laughter");
+                Event(dayAnimator, "", 1f, dayObj, "PlayWalkSound");
             }
             if (day == 5)
             {
@@ -328,7 +346,9 @@ public class DayScene
         {
             if (!animator || !animator.GetBool(clip))
             {
+                // The clip stops, and its repeat with it.
                 boolsOn.Remove((animator, clip));
+                dueEvents.RemoveAll(due => due.animator == animator && due.clip == clip && due.repeat > 0);
             }
             else if (boolsOn.Add((animator, clip)))
             {
@@ -345,8 +365,7 @@ public class DayScene
             if (Time.time >= due.at - 1e-4f)
             {
                 dueEvents.Remove(due);
-                // A repeating event plays only while its bool is on.
-                if (due.target && (due.repeat == 0 || (due.animator && due.animator.GetBool(due.clip))))
+                if (due.target)
                 {
                     due.target.SendMessage(due.method);
                     if (due.repeat > 0)
@@ -385,15 +404,7 @@ public class DayScene
         hintText = Add<TextMeshProUGUI>(taskHint);
         TaskHintUI taskHintUI = Add<TaskHintUI>(taskHint, ("animatorTaskHint", taskHint.AddComponent<Animator>()), ("taskHintText", hintText));
 
-        tasks = Enum.GetValues(typeof(TaskType)).Cast<TaskType>().Select(type => Asset<Task>(type.ToString())).ToArray();
-        foreach (Task task in tasks)
-        {
-            task.taskText = task.name;
-        }
-        tasks[(int)TaskType.Day1KillRats].requiredAmount = 2;
-        tasks[(int)TaskType.LightFireplaces].requiredAmount = 2;
-        tasks[(int)TaskType.LitCandles].requiredAmount = 1;
-        tasks[(int)TaskType.Day3CollectHellebores].requiredAmount = 5;
+        tasks = gameTasks;
         Add<TaskManager>(Make("TaskManager", new Vector3(0, 0, 0)), ("tasks", tasks), ("taskHintUI", taskHintUI));
 
         menuOverlay = Make("MenuOverlay", new Vector3(0, 0, 0), null, "Untagged", typeof(RectTransform), typeof(Canvas));
@@ -664,10 +675,10 @@ public class DayScene
     }
 
     /// <summary>
-    /// Day 1's own objects: the placeholders of the intro, the book she starts holding, the
-    /// prayer, the nuns and the triggers that move them.
+    /// Day 1's own objects: the placeholders of the intro and its clips, the book she starts
+    /// holding, the prayer, the nuns and the triggers that move them.
     /// </summary>
-    private void Day1()
+    private void Day1(bool intro)
     {
         spriteAika = Make("SpriteAika", new Vector3(-3, 0.8f, 0));
         spriteAika.AddComponent<SpriteRenderer>();
@@ -698,9 +709,14 @@ public class DayScene
         GameObject nunsInside = Make("NunsInside", new Vector3(16, 0.8f, 0));
         nunsInside.SetActive(false);
 
-        Day1 day1 = Add<Day1>(dayObj, ("playIntro", false), ("spriteAika", spriteAika), ("spriteIrena", spriteIrena), ("aikaHand", introHand),
+        Day1 day1 = Add<Day1>(dayObj, ("playIntro", intro), ("spriteAika", spriteAika), ("spriteIrena", spriteIrena), ("aikaHand", introHand),
             ("prayer", prayer), ("dinningNuns", dinningNuns), ("churchNuns", churchNuns), ("nunsInside", nunsInside), ("book", book),
             ("animator", dayAnimator));
+        // The intro: the glitch, then Irena can be talked to; its end walks her in and ends it.
+        Event(dayAnimator, "startIntro", 0.2f, dayObj, "PlayGlitchSound");
+        Event(dayAnimator, "startIntro", 1f, dayObj, "StartDialogue");
+        Event(dayAnimator, "startIntroEnd", 0.5f, dayObj, "PlayWalkSound");
+        Event(dayAnimator, "startIntroEnd", 1f, dayObj, "DialogueEnded");
         (string name, float x, UnityAction call)[] triggers =
         {
             ("AssignTaskTrigger", 14, day1.AssignTask), ("MoveNunsTrigger", 22, day1.MoveNuns), ("MoveNunsTrigger2", 34, day1.MoveNuns2)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -8,13 +10,20 @@ using UnityEngine;
 public static class Program
 {
     private static DayScene scene;
+    private static readonly Dictionary<AudioSource, int> soundsShown = new Dictionary<AudioSource, int>();
 
     public static int Main()
     {
         DayScene.NewGame();
-        scene = new DayScene(1);
+        scene = new DayScene(1, true);
 
-        Show("Day 1 starts", 1f);
+        Show("Day 1 opens with the intro", 1.5f);
+        scene.Tap(KeyCode.E);
+        Show("E talks with Irena", 2f);
+        scene.Click(new Vector3(0, 0, 0));
+        Show("A click shows her next line", 2f);
+        scene.Click(new Vector3(0, 0, 0));
+        Show("Day 1 starts", 2f);
         Show("Idle", 2f);
         scene.Tap(KeyCode.Tab);
         Show("Tab shows the task list", 1f);
@@ -43,7 +52,19 @@ public static class Program
         Console.WriteLine("  scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name
             + ", hour " + Engine.Get<float>(DayManager.Instance, "worldTime").ToString("0.0")
             + ", player at " + scene.player.transform.position
-            + ", holding " + (PlayerController.isHoldingItem ? PlayerController.holdingItem.name : "nothing"));
+            + ", holding " + (PlayerController.isHoldingItem ? PlayerController.holdingItem.name : "nothing")
+            + (scene.player.GetComponent<SpriteRenderer>().color.a == 0 ? ", hidden" : "")
+            + (PlayerController.canMove ? "" : ", still"));
+        // The sounds played since the last step, but the ambience loops.
+        string[] sounds = scene.sources.Where(source => !source.loop).SelectMany(source => source.played.Skip(soundsShown.GetValueOrDefault(source))).Select(clip => clip.name).ToArray();
+        foreach (AudioSource source in scene.sources)
+        {
+            soundsShown[source] = source.played.Count;
+        }
+        if (sounds.Length > 0)
+        {
+            Console.WriteLine("  sounds: " + string.Join(", ", sounds));
+        }
         if (scene.textAboveObj.activeInHierarchy)
         {
             Console.WriteLine("  text above: " + scene.textAbove.text);

@@ -128,7 +128,10 @@ public class StoryTests
 
         AudioManager.Instance.PlaySound(AudioManager.Instance.door, 1, 0.6f, 1.2f);
         Assert.Equal((0.6f, 1.2f, "door"), (scene.sources[1].volume, scene.sources[1].pitch, scene.sources[1].played.Last().name));
-        scene.Walk(KeyCode.D, 3f);
+        // A short stop ends the walk clip's footsteps; walking on starts them again.
+        scene.Walk(KeyCode.A, 1.5f);
+        scene.Run(0.2f);
+        scene.Walk(KeyCode.D, 1.5f);
         string[] steps = scene.sources[0].played.Select(clip => clip.name).ToArray();
         Assert.Equal(6, steps.Length);
         Assert.All(steps, step => Assert.StartsWith("walk", step));
@@ -147,6 +150,8 @@ public class StoryTests
     {
         DayScene scene = Scenes.Day();
         Assert.Equal(1, DayManager.Instance.currentDay);
+        // Day 1's fireplaces are lit; the next day's reset clears the same task assets.
+        TaskManager.Instance.AddAmountAndCheck(TaskType.LightFireplaces, 2);
         for (int day = 2; day <= 6; day++)
         {
             scene.dayObj.SendMessage("StartDayEnd");
@@ -160,12 +165,14 @@ public class StoryTests
             Assert.Equal(1f, scene.player.GetComponent<SpriteRenderer>().color.a);
             if (day == 2)
             {
+                Assert.False(TaskManager.Instance.IsTaskCompleted(TaskType.LightFireplaces));
                 // The church cutscene leads into its dialogue, then into the prayer.
                 Assert.True(PlayerController.canMove);
                 Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day2GoToChurch));
                 scene.dayObj.SendMessage("StartCutscene");
                 Assert.True(TaskManager.Instance.IsTaskCompleted(TaskType.Day2GoToChurch));
                 scene.Run(2.6f);
+                Assert.StartsWith("walk", scene.sources[0].played.Single().name);
                 scene.Click(new Vector3(0, 0, 0));
                 Assert.True(scene.prayerOverlay.activeSelf);
                 while (InteractionPrayer.score < 3)
@@ -206,6 +213,9 @@ public class StoryTests
         scene.dayObj.SendMessage("StartDayEnd");
         scene.Run(1.1f);
         Assert.Equal("Day7", SceneManager.GetActiveScene().name);
+        scene.Run(1f);
+        // The endings' openings: laughter and footsteps on Day 7, on snow on Day 8.
+        Assert.Equal(new[] { "womanLaugh", "walk" }, new[] { 19, 0 }.Select(slot => DayScene.current.sources[slot].played.Single().name.TrimEnd('1', '2', '3')));
         DayScene.current.dayObj.SendMessage("StartDayEnd");
         scene.Run(1.1f);
         Assert.Equal("EndScreen1", SceneManager.GetActiveScene().name);
@@ -218,6 +228,7 @@ public class StoryTests
         scene.Run(3.2f);
         Assert.Equal("Day8", SceneManager.GetActiveScene().name);
         Assert.True(TaskManager.Instance.IsTaskAssigned(TaskType.Day8GoToRiver));
+        Assert.StartsWith("walkSnow", DayScene.current.sources[0].played.Single().name);
         DayScene.current.dayObj.SendMessage("StartDayEnd");
         scene.Run(1.1f);
         Assert.Equal("EndScreen2", SceneManager.GetActiveScene().name);
