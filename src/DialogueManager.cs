@@ -293,6 +293,9 @@ public class DialogueManager : MonoBehaviour
 
         typingSpeed = typingSpeedDefault;
         skipDialogueTyping = false;
+        // A click before the new line has finished only speeds it up; a line with no characters
+        // is finished at once.
+        dialogueLineFinished = currentLine.line.Length == 0;
 
         // Stops the previous line's typing so two coroutines never append to the same text.
         StopAllCoroutines();
@@ -308,7 +311,7 @@ public class DialogueManager : MonoBehaviour
             yield return new WaitForSeconds(typingSpeed);
 
             // dialogueLineFinished is only set true after the last character plus a 0.2-second
-            // pause, so clicks in that pause do nothing. A line with no characters never sets it.
+            // pause, so clicks in that pause do nothing.
             if (dialogueText.text.Length < dialogueLine.line.Length)
             {
                 dialogueLineFinished = false;

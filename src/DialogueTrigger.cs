@@ -26,7 +26,7 @@ public class DialogueTrigger : MonoBehaviour
     /// Keeps the serialized name onDialogueEnd so data already saved under that name still loads
     /// into this field.
     /// </summary>
-    [Unity.VisualScripting.SerializeAs("onDialogueEnd")]
+    [UnityEngine.Serialization.FormerlySerializedAs("onDialogueEnd")]
     public UnityEvent eventAfterDialogue;
     
     /// <summary> Start the dialogue the by assigning the settings </summary>

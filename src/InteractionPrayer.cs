@@ -1,5 +1,5 @@
 using System;
-using Unity.VisualScripting;
+using UnityEngine.Serialization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -34,7 +34,7 @@ public class InteractionPrayer : MonoBehaviour
     [SerializeField] private GameObject prayerObj;
 
     [SerializeField]
-    [SerializeAs("OnFinished")] UnityEvent onFinished;
+    [FormerlySerializedAs("OnFinished")] UnityEvent onFinished;
     
     void Awake()
     {

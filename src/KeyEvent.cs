@@ -24,7 +24,8 @@ public class KeyEvent : MonoBehaviour
 
     void CheckKey()
     {
-        if (!pressed && Input.anyKeyDown && lastPressTime < Time.time)
+        // A prompt that timed out is not judged again while it waits to go.
+        if (!pressed && !failed && Input.anyKeyDown && lastPressTime < Time.time)
         {
             if (InteractionPrayer.pressedKey != character)
             {
@@ -97,11 +98,11 @@ public class KeyEvent : MonoBehaviour
         
 
         game = transform.parent.gameObject;
-        // Only the oldest prompt reads keys; the second one joins once the first is pressed, and
-        // the press that the first took is not judged again.
+        // Only the oldest prompt reads keys; the second one joins once the first is pressed or has
+        // timed out, and the press that the first took is not judged again.
         if (gameObject == game.transform.GetChild(0).gameObject)
             CheckKey();
-        else if (gameObject == game.transform.GetChild(1).gameObject && game.transform.GetChild(0).gameObject.GetComponent<KeyEvent>().pressed)
+        else if (gameObject == game.transform.GetChild(1).gameObject && (game.transform.GetChild(0).gameObject.GetComponent<KeyEvent>().pressed || game.transform.GetChild(0).gameObject.GetComponent<KeyEvent>().failed))
             CheckKey();
 
     }

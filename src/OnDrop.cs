@@ -1,13 +1,13 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Unity.VisualScripting;
+using UnityEngine.Serialization;
 
 /// <summary>
 /// Holds an inspector event that the drop code fires when this object is dropped.
 /// </summary>
 public class OnDrop : MonoBehaviour
 {
-    [SerializeAs("OnDrop")][SerializeField] private UnityEvent dropEvent;
+    [FormerlySerializedAs("OnDrop")][SerializeField] private UnityEvent dropEvent;
 
     public void InvokeOnDrop()
     {

@@ -1,13 +1,13 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Unity.VisualScripting;
+using UnityEngine.Serialization;
 
 /// <summary>
 /// Holds an inspector event that the pickup code can fire when this object is picked up.
 /// </summary>
 public class OnPickup : MonoBehaviour
 {
-    [SerializeAs("OnPickup")][SerializeField] private UnityEvent pickupEvent;
+    [FormerlySerializedAs("OnPickup")][SerializeField] private UnityEvent pickupEvent;
 
     public bool dropHoldingItem = true;
 

@@ -11,6 +11,8 @@ public class Pickable : MonoBehaviour
     private SpriteRenderer itemSpriteRenderer;
 
     private SpriteRenderer outlineSpriteRenderer;
+    private string itemSortingLayer;
+    private string outlineSortingLayer;
 
     public bool canAttack;
 
@@ -45,6 +47,9 @@ public class Pickable : MonoBehaviour
             itemSpriteRenderer = GetComponent<SpriteRenderer>();
             outline = transform.GetChild(0).gameObject;
             outlineSpriteRenderer = outline.GetComponent<SpriteRenderer>();
+            // The layers the item is drawn on in the world, put back when it is dropped.
+            itemSortingLayer = itemSpriteRenderer.sortingLayerName;
+            outlineSortingLayer = outlineSpriteRenderer.sortingLayerName;
 
             worldItems = GameObject.FindGameObjectWithTag("WorldItems");
 
@@ -120,6 +125,8 @@ public class Pickable : MonoBehaviour
         itemRb.AddTorque(torqueTotalForce, ForceMode2D.Impulse);
 
         itemSpriteRenderer.sortingOrder = 0;
+        itemSpriteRenderer.sortingLayerName = itemSortingLayer;
+        outlineSpriteRenderer.sortingLayerName = outlineSortingLayer;
 
         for (int i = 0; i < colliders.Length; i++)
         {

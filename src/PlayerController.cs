@@ -679,11 +679,15 @@ public class PlayerController : MonoBehaviour
                     }
                     else
                     {
-                        // When there is no OnPickup and canDrop is false, the new item is still
-                        // parented to the hand without the current item being released.
+                        // When there is no OnPickup and canDrop is false, the current item stays in
+                        // the hand and the new one is not taken.
                         if(isHoldingItem && canDrop)
                         {
                             DropItem();
+                        }
+                        else if (isHoldingItem)
+                        {
+                            item = null;
                         }
                     }
 

@@ -31,6 +31,9 @@ public class InteractTests
         Assert.Equal("Hello there.", scene.dialogueText.text);
         scene.Click(new Vector3(0, 0, 0));
         Assert.Equal("Mother Irena", scene.dialogueName.text);
+        // A click as the next line begins only speeds it up.
+        scene.Click(new Vector3(0, 0, 0));
+        Assert.True(DialogueManager.Instance.isDialogueActive);
         scene.Run(0.5f);
         scene.Click(new Vector3(0, 0, 0));
 

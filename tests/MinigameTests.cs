@@ -176,6 +176,11 @@ public class MinigameTests
             scene.Step();
         }
         Assert.Equal(1, InteractionPrayer.score);
+        // A key while the missed prompt waits to go is the next prompt's.
+        KeyEvent next = scene.game.transform.GetChild(1).GetComponent<KeyEvent>();
+        scene.Tap(System.Enum.Parse<KeyCode>(missed.GetComponent<KeyEvent>().character));
+        Assert.False(missed.GetComponent<KeyEvent>().pressed);
+        Assert.True(next.pressed);
         while (InteractionPrayer.score < 3)
         {
             scene.Answer(true, true);

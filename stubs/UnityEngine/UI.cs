@@ -160,12 +160,12 @@ namespace UnityEngine.SceneManagement
     }
 }
 
-namespace Unity.VisualScripting
+namespace UnityEngine.Serialization
 {
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeAsAttribute : Attribute
+    public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public SerializeAsAttribute(string name)
+        public FormerlySerializedAsAttribute(string oldName)
         {
         }
     }
@@ -189,6 +189,13 @@ namespace UnityEngine.Playables
 namespace UnityEngine.Tilemaps
 {
     public class Tilemap
+    {
+    }
+}
+
+namespace Unity.VisualScripting
+{
+    public class Variables
     {
     }
 }
