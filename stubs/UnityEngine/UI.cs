@@ -1,6 +1,6 @@
 // A plain stand-in for the Unity engine's packages (not the packages themselves): UGUI, TextMesh
-// Pro, the 2D lights and pixel-perfect camera of URP, UnityEvent, SceneManager and the one
-// attribute used from Visual Scripting. Each keeps the values it is given.
+// Pro, the 2D lights and pixel-perfect camera of URP, UnityEvent, SceneManager and the
+// FormerlySerializedAs attribute. Each keeps the values it is given.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
