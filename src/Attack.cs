@@ -56,7 +56,7 @@ public class Attack : MonoBehaviour
     private void DealDamage()
     {
         // Only the first collider found on the enemy layer is hit, and it must carry an Npc.
-        Collider2D colInfo = Physics2D.OverlapBox(transform.position + colliderOffset, new Vector2(attackRange.x, attackRange.y), 0, enemyLayer);
+        Collider2D colInfo = Physics2D.OverlapBox(transform.position + colliderOffset, attackRange, 0, enemyLayer);
         if (colInfo != null)
         {
             colInfo.GetComponent<Npc>().TakeDamage(attackDamage);

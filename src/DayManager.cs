@@ -101,9 +101,7 @@ public class DayManager : MonoBehaviour
         // Takes the last character of the active scene name as a digit, so a scene named "Day3"
         // gives 3. A name not ending in a digit gives a value outside 0-9, and StartDayEnd then
         // matches no branch.
-        int sceneIndex = SceneManager.GetActiveScene().name.Last() - '0';
-
-        currentDay = sceneIndex;
+        currentDay = SceneManager.GetActiveScene().name.Last() - '0';
     }
 
     public void ChangeTime(float hours)
@@ -244,41 +242,35 @@ public class DayManager : MonoBehaviour
     /// </summary>
     void GetColor(Transform child, string fromTo, out Color fromColor, out Color toColor)
     {
-        Color colorFrom;
-        Color colorTo;
-
         if (fromTo == "nightToAfternoon")
         {
-            colorFrom = child.GetComponent<LightSettings>().nightColor;
-            colorTo = child.GetComponent<LightSettings>().afternoonColor;
+            fromColor = child.GetComponent<LightSettings>().nightColor;
+            toColor = child.GetComponent<LightSettings>().afternoonColor;
         }
 
         else if (fromTo == "afternoonToDay")
         {
-            colorFrom = child.GetComponent<LightSettings>().afternoonColor;
-            colorTo = child.GetComponent<LightSettings>().dayColor;
+            fromColor = child.GetComponent<LightSettings>().afternoonColor;
+            toColor = child.GetComponent<LightSettings>().dayColor;
         }
 
         else if (fromTo == "dayToEvening")
         {
-            colorFrom = child.GetComponent<LightSettings>().dayColor;
-            colorTo = child.GetComponent<LightSettings>().eveningColor;
+            fromColor = child.GetComponent<LightSettings>().dayColor;
+            toColor = child.GetComponent<LightSettings>().eveningColor;
         }
 
         else if (fromTo == "eveningToNight")
         {
-            colorFrom = child.GetComponent<LightSettings>().eveningColor;
-            colorTo = child.GetComponent<LightSettings>().nightColor;
+            fromColor = child.GetComponent<LightSettings>().eveningColor;
+            toColor = child.GetComponent<LightSettings>().nightColor;
         }
 
         else
         {
-            colorFrom = Color.white;
-            colorTo = Color.white;
+            fromColor = Color.white;
+            toColor = Color.white;
         }
-
-        fromColor = colorFrom;
-        toColor = colorTo;
     }
 
     /// <summary>

@@ -123,9 +123,7 @@ public class DialogueManager : MonoBehaviour
             }
         }
 
-        Vector3 cameraPos = new Vector3(x, y, player.transform.position.z);
-
-        return cameraPos;
+        return new Vector3(x, y, player.transform.position.z);
     }
 
     public void StartDialogue(Dialogue dialogue)
@@ -137,9 +135,7 @@ public class DialogueManager : MonoBehaviour
 
         PlayerController.canMove = false;
 
-        Vector3 cameraPos = CameraPos();
-
-        cameraController.CameraEnterInteractable(cameraPos, true, 2);
+        cameraController.CameraEnterInteractable(CameraPos(), true, 2);
 
         // Cleared after CameraPos has used it, so the halfway framing is worked out before the
         // reference is dropped.

@@ -252,7 +252,7 @@ public class Interactable : MonoBehaviour
             {
                 // Naming right after Instantiate drops the "(Clone)" suffix that the required-item
                 // name check would otherwise fail on.
-                Instantiate(firewoodPrefab, itemContainer.transform).name = "Firewood"; ;
+                Instantiate(firewoodPrefab, itemContainer.transform).name = "Firewood";
                 // The new firewood is taken as child 0, which holds because the container had no
                 // children in this branch.
                 firewood = itemContainer.transform.GetChild(0).gameObject;
