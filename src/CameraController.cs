@@ -170,14 +170,14 @@ public class CameraController : MonoBehaviour
             // Fraction of the player's offset from the room centre the camera follows, so walls
             // reach the screen edges as the player reaches them: width 16, distanceX 5, player
             // width 1 gives (16-10+1)/16 = 0.4375.
-            float visible = (areaSize.x - distanceX * 2 + playerSizeX) / areaSize.x;
+            float followFraction = (areaSize.x - distanceX * 2 + playerSizeX) / areaSize.x;
             float distanceFromCenter = player.transform.position.x - areaCenter.x;
             if (areaSize.x < distanceX * 2)
             {
                 targetPos = new Vector3(areaCenter.x, areaCenter.y, cameraPos.z);
             } else
             {
-                targetPos = new Vector3(areaCenter.x + distanceFromCenter * visible, areaCenter.y, cameraPos.z);
+                targetPos = new Vector3(areaCenter.x + distanceFromCenter * followFraction, areaCenter.y, cameraPos.z);
             }
 
             if (cameraLerp)

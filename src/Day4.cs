@@ -113,9 +113,9 @@ public class Day4 : MonoBehaviour
     /// </summary>
     public void HideAllNunsAndShow(GameObject obj)
     {
-        foreach (GameObject t in nuns)
+        foreach (GameObject nun in nuns)
         {
-            t.SetActive(false);
+            nun.SetActive(false);
         }
 
         obj.SetActive(true);

@@ -324,7 +324,7 @@ public class Interactable : MonoBehaviour
     /// </summary>
     public void StartWell()
     {
-        Animator an = gameObject.GetComponent<Animator>();
+        Animator animator = gameObject.GetComponent<Animator>();
         if (!isDone)
         {
             if (PlayerController.isHoldingItem && requiredItemName == PlayerController.holdingItem.name)
@@ -332,7 +332,7 @@ public class Interactable : MonoBehaviour
                 Destroy(PlayerController.holdingItem);
                 playerControllerScript.IsHoldingItem(false);
 
-                an.SetTrigger("wellActivate"); //animation
+                animator.SetTrigger("wellActivate"); //animation
 
                 //disables trigger for some secsonds untill the animation is over
                 triggerCollider.enabled = false;
@@ -342,7 +342,7 @@ public class Interactable : MonoBehaviour
         else
         {
             triggerCollider.enabled = false;
-            an.SetTrigger("takeBucket"); //animation
+            animator.SetTrigger("takeBucket"); //animation
             // The item container itself is picked up, so it is the bucket.
             playerControllerScript.Pickup(itemContainer);
             isDone = false;

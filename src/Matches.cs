@@ -30,8 +30,8 @@ public class Matches : MonoBehaviour
         {
             // Speed is the distance moved per check interval, e.g. 0.5 units in 0.05 s, not units
             // per second.
-            Vector2 mousePosVector2 = MousePosition() - lastMousePos;
-            mouseSpeed = Mathf.Sqrt(Mathf.Pow(mousePosVector2.x, 2) + Mathf.Pow(mousePosVector2.y, 2));
+            Vector2 mouseMovement = MousePosition() - lastMousePos;
+            mouseSpeed = Mathf.Sqrt(Mathf.Pow(mouseMovement.x, 2) + Mathf.Pow(mouseMovement.y, 2));
             lastMousePos = MousePosition();
             mouseSpeedCheckTimeCounter = mouseSpeedCheckTime;
         }

@@ -373,44 +373,44 @@ public class PlayerController : MonoBehaviour
 
             textAboveObj.SetActive(false);
             
-            foreach (Collider2D obj in objectsInTrigger)
+            foreach (Collider2D col in objectsInTrigger)
             {
-                if(obj.gameObject != closestObject)
+                if(col.gameObject != closestObject)
                 {
-                    HighlightObject(obj.gameObject, false, false);
+                    HighlightObject(col.gameObject, false, false);
 
-                    if(obj.CompareTag("Interactable"))
+                    if(col.CompareTag("Interactable"))
                     {
-                        obj.GetComponent<Interactable>().inRange = false;
+                        col.GetComponent<Interactable>().inRange = false;
                     }
                 }  
-                else if(obj.gameObject == closestObject)
+                else if(col.gameObject == closestObject)
                 {  
-                    if(!obj.CompareTag("Interactable"))
+                    if(!col.CompareTag("Interactable"))
                     {
-                        HighlightObject(obj.gameObject, true, true);
+                        HighlightObject(col.gameObject, true, true);
                     }
                     else if(DialogueManager.Instance.isDialogueActive)
                     {
-                        HighlightObject(obj.gameObject, false, false);
+                        HighlightObject(col.gameObject, false, false);
                     }
                     else
                     {
-                        Interactable obj1 = obj.GetComponent<Interactable>();
-                        obj1.inRange = true;
+                        Interactable interactable = col.GetComponent<Interactable>();
+                        interactable.inRange = true;
 
                         // Objects that require an item are outlined only when the held item's name
                         // matches exactly, unless forceOutline is set. If nothing matches, the
                         // object is left unhighlighted.
-                        if(!obj1.requiresItem || obj1.forceOutline)
+                        if(!interactable.requiresItem || interactable.forceOutline)
                         {
-                            HighlightObject(obj.gameObject, true, true);
+                            HighlightObject(col.gameObject, true, true);
                         }
                         else 
                         {
-                            if(isHoldingItem && obj1.requiredItemName == holdingItem.name)
+                            if(isHoldingItem && interactable.requiredItemName == holdingItem.name)
                             {
-                                HighlightObject(obj.gameObject, true, true);
+                                HighlightObject(col.gameObject, true, true);
                             }
                         }
                     }   
@@ -426,7 +426,7 @@ public class PlayerController : MonoBehaviour
     private void HighlightObject(GameObject obj, bool highlight, bool addText)
     {
         SpriteRenderer objRend = obj.GetComponent<SpriteRenderer>();
-        TextAbove textGameObj = obj.GetComponent<TextAbove>();
+        TextAbove objTextAbove = obj.GetComponent<TextAbove>();
 
         OutlineVisible(obj, highlight);
 
@@ -447,8 +447,8 @@ public class PlayerController : MonoBehaviour
 
         if(addText)
         {
-            textAbove.text = textGameObj.objText;
-            textAboveObj.transform.position = obj.transform.position + textGameObj.textOffset;
+            textAbove.text = objTextAbove.objText;
+            textAboveObj.transform.position = obj.transform.position + objTextAbove.textOffset;
             textAboveObj.SetActive(true);
         }
     }
