@@ -147,7 +147,7 @@ public class PlayerController : MonoBehaviour
         {
             // When movement is locked, all velocity is zeroed every frame, including vertical
             // velocity. This freezes the player in mid-air rather than letting them fall.
-            playerRb.linearVelocity = new Vector2(0, 0);
+            playerRb.linearVelocity = Vector2.zero;
             moveDirX = 0;
 
             animator.SetBool("isWalking", false);
