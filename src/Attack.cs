@@ -50,8 +50,7 @@ public class Attack : MonoBehaviour
     }
 
     /// <summary>
-    /// Nothing in this class calls this, so it has to be triggered from outside, such as an
-    /// animation event on the swing.
+    /// Called by an animation event on the swing.
     /// </summary>
     private void DealDamage()
     {

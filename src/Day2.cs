@@ -106,7 +106,7 @@ public class Day2 : MonoBehaviour
         }
     }
     /// <summary>
-    /// Appears to be called by the cutscene animation. ChangeTime(3) is active while the dialogue
+    /// Called by the cutscene animation. ChangeTime(3) is active while the dialogue
     /// runs, and DialogueEnded switches back to 2.
     /// </summary>
     void TriggerDialogue()

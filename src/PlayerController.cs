@@ -262,7 +262,7 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Meant to be called from the walk animation. The surface check goes building, then outside,
+    /// Called by the walk animation. The surface check goes building, then outside,
     /// then cave, so overlapping flags resolve in that order.
     /// </summary>
     public void PlayWalkSound()
